@@ -676,3 +676,15 @@ public struct PotLimitReachedData
         messageState = gameMsgState;
     }
 }
+
+public struct GameRunningStateData
+{
+    public string messageState;
+    public string turnUserId;
+
+    public GameRunningStateData(string turnUserId)
+    {
+        messageState = "15";
+        this.turnUserId = turnUserId;
+    }
+}

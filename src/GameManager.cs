@@ -503,7 +503,7 @@ public class GameManager : Singleton<GameManager>
         CheckForMeUpdate(id, structure);
 
         if (!isNewUIManager)
-            UIManager.Instance.gameview.AddPlayerToSeat(structure, structure.playerLocalPosition);
+            UIManager1.Instance.gameview.AddPlayerToSeat(structure, structure.playerLocalPosition);
         else
             UIManager1.Instance.gameview.AddPlayerToSeat(structure, structure.playerLocalPosition);
 
@@ -512,8 +512,8 @@ public class GameManager : Singleton<GameManager>
             UpdateAllJoinedPlayerLocalPositionRelativeToMe(ref _joinedPlayers);
             if (!isNewUIManager)
             {
-                UIManager.Instance.gameview.ClearJoinedPlayersView();
-                UIManager.Instance.gameview.SetJoinedPlayersSit(joinedPlayers);
+                UIManager1.Instance.gameview.ClearJoinedPlayersView();
+                UIManager1.Instance.gameview.SetJoinedPlayersSit(joinedPlayers);
             }
             else
             {
@@ -528,7 +528,7 @@ public class GameManager : Singleton<GameManager>
     public void RemoveJoinedPlayer(string id)
     {
         if (!isNewUIManager)
-            UIManager.Instance.gameview.RemovePlayerFromSit(joinedPlayers[id].playerLocalPosition);
+            UIManager1.Instance.gameview.RemovePlayerFromSit(joinedPlayers[id].playerLocalPosition);
         else
             UIManager1.Instance.gameview.RemovePlayerFromSit(joinedPlayers[id].playerLocalPosition);
 

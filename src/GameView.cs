@@ -254,7 +254,7 @@ public class GameView : BaseView {
 			seatButton.SetActive(visible);
 		}
 
-		Singleton<UIManager>.Instance.JoinOnSitButtonClick();
+		Singleton<UIManager1>.Instance.JoinOnSitButtonClick();
 	}
 
 	private void HighlightPlayer(int playerIndex)

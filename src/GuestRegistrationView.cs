@@ -135,7 +135,7 @@ public class GuestRegistrationView : BaseView {
 	void OnLogInComplete(WebService.CallbackStatus status, string response)
 	{
 		UIManager1.Instance.popupsView.HideProgressPopup();
-		if(status == WebService.CallbackStatus.OnSuccess)
+		if(status == WebService.CallbackStatus.Success)
 		{
 			Dictionary<string, object> data = MiniJSON.Json.Deserialize(response) as Dictionary<string, object>;
 			if(data["result"].ToString() == "true")

@@ -53,7 +53,7 @@ public class RequestForAmountView : BaseView
 	{
 		Singleton<UIManager1>.Instance.popupsView.HideProgressPopup();
 		Debug.Log(response);
-		if (status == WebService.CallbackStatus.Done)
+		if (status == WebService.CallbackStatus.Success)
 		{
 			Dictionary<string, object> json = MiniJSON.Json.Deserialize(response) as Dictionary<string, object>;
 			if (json["msg"].ToString() == "Done.")

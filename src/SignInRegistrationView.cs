@@ -193,7 +193,7 @@ public class SignInRegistrationView : BaseView
 	private void OnLogInComplete(WebService.CallbackStatus status, string response)
 	{
 		Singleton<UIManager1>.Instance.popupsView.HideProgressPopup();
-		if (status == WebService.CallbackStatus.Done)
+		if (status == WebService.CallbackStatus.Success)
 		{
 			Dictionary<string, object> json = MiniJSON.Json.Deserialize(response) as Dictionary<string, object>;
 			if (json["result"].ToString() == "true")
@@ -248,7 +248,7 @@ public class SignInRegistrationView : BaseView
 	{
 		Singleton<UIManager1>.Instance.popupsView.HideProgressPopup();
 		// {"result":true,"msg":1}
-		if (status == WebService.CallbackStatus.Done)
+		if (status == WebService.CallbackStatus.Success)
 		{
 			Debug.Log(response);
 			Singleton<UIManager1>.Instance.messageView.ShowMessage("TeenPatti", "New user registered successfully please active your acount to log in.");

@@ -7,6 +7,7 @@ using com.shephertz.app42.gaming.multiplayer.client.transformer;
 using com.shephertz.app42.paas.sdk.csharp.user;
 using Newtonsoft.Json;
 using UnityEngine;
+using Object = System.Object;
 
 namespace AssemblyCSharp
 {

@@ -4,6 +4,7 @@ using com.shephertz.app42.gaming.multiplayer.client;
 using com.shephertz.app42.gaming.multiplayer.client.events;
 using com.shephertz.app42.gaming.multiplayer.client.listener;
 using UnityEngine;
+using Object = System.Object;
 
 namespace AssemblyCSharp
 {

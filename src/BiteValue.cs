@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BiteValue : MonoBehaviour
+{
+	public int biteValue;
+	public string biteName;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A player at the Photon table.
+/// </summary>
+public class Player
+{
+}
