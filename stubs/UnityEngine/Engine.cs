@@ -26,6 +26,9 @@ namespace UnityEngine
 
         public static int FrameCount { get; private set; }
 
+        /// <summary>Run at the start of every frame, before the scripts: a network client's dispatch.</summary>
+        internal static event Action BeforeFrame;
+
         /// <summary>What GUI.Label and GUILayout.Label drew in the last frame.</summary>
         public static readonly List<string> GuiText = new List<string>();
 
@@ -83,6 +86,7 @@ namespace UnityEngine
             FrameCount++;
             Time.BeginFrame();
             Input.BeginFrame();
+            if (BeforeFrame != null) BeforeFrame();
             GameObject[] snapshot = live.ToArray();
             foreach (GameObject go in snapshot)
             {
