@@ -1,0 +1,207 @@
+// The host's part of Unity for the example: loads a scene, runs frames, and carries out typed
+// commands — the clicks, typing, keys and waits of a player — and prints the screen.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public class Host
+{
+	float waitUntil;
+	string waitText;
+	float textDeadline;
+
+	/// <summary>True while a wait command holds the next commands back.</summary>
+	public bool Waiting
+	{
+		get
+		{
+			if (waitText != null)
+			{
+				if (Screen().Contains(waitText)) { Console.WriteLine("found: " + waitText); waitText = null; }
+				else if (Time.time > textDeadline) { Console.WriteLine("timeout: " + waitText); waitText = null; }
+				return waitText != null;
+			}
+			return Time.time < waitUntil;
+		}
+	}
+
+	/// <summary>Carries out one command line; returns false for quit.</summary>
+	public bool Execute(string line)
+	{
+		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) return true;
+		Console.WriteLine("> " + line.Trim());
+		try
+		{
+			switch (words[0])
+			{
+				case "click": Click(Find(words[1]), words.Length > 2 ? words[2] : null); break;
+				case "call": Call(Find(words[1]), words[2], Rest(words, 3).Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
+				case "type": Type(Find(words[1]), Rest(words, 2)); break;
+				case "slide": Slide(Find(words[1]), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+				case "toggle": Toggle(Find(words[1]), words.Length > 2 ? words[2] == "on" : (bool?)null); break;
+				case "open": Find(words[1]).SetActive(true); break;
+				case "key": Input.PressKey(Key(words[1])); break;
+				case "hold": Hold(Key(words[1]), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+				case "wait": waitUntil = Time.time + float.Parse(words[1], CultureInfo.InvariantCulture); break;
+				case "waitfor": textDeadline = Time.time + float.Parse(words[1], CultureInfo.InvariantCulture); waitText = Rest(words, 2); break;
+				case "network": Application.internetReachability = words[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
+				case "pause": Engine.SendApplicationPause(words[1] == "on"); break;
+				case "show": Console.Write(Screen()); break;
+				case "quit": Engine.Quit(); return false;
+				default: Console.WriteLine("unknown command: " + words[0]); break;
+			}
+		}
+		catch (Exception e) when (!(e is TargetInvocationException))
+		{
+			Console.WriteLine("command failed: " + e.Message);
+		}
+		return true;
+	}
+
+	static string Rest(string[] words, int from)
+	{
+		return from < words.Length ? string.Join(" ", words, from, words.Length - from) : string.Empty;
+	}
+
+	static KeyCode Key(string name)
+	{
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+
+	float holdUntil;
+	KeyCode held;
+
+	void Hold(KeyCode key, float seconds)
+	{
+		held = key;
+		holdUntil = Time.time + seconds;
+		waitUntil = holdUntil;
+		Input.HoldKey(key, true);
+	}
+
+	/// <summary>Runs once per frame before the frame: lets go of a held key when its time is up.</summary>
+	public void BeforeFrame()
+	{
+		if (holdUntil > 0 && Time.time >= holdUntil) { Input.HoldKey(held, false); holdUntil = 0; }
+	}
+
+	/// <summary>
+	/// An object by path: names from a root separated by '/'; the first name may also be any
+	/// object's in the scene.
+	/// </summary>
+	public static GameObject Find(string path)
+	{
+		string[] parts = path.Split('/', 2);
+		foreach (GameObject root in Engine.Roots())
+		{
+			GameObject first = root.name == parts[0] ? root : Search(root.transform, parts[0]);
+			if (first == null) continue;
+			if (parts.Length == 1) return first;
+			Transform rest = first.transform.Find(parts[1]);
+			if (rest != null) return rest.gameObject;
+		}
+		throw new ArgumentException("no object " + path);
+	}
+
+	static GameObject Search(Transform t, string name)
+	{
+		foreach (Transform child in t)
+		{
+			if (child.name == name) return child.gameObject;
+			GameObject found = Search(child, name);
+			if (found != null) return found;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// With a method: the scene's button on that object sends it, as tk2d's message target does.
+	/// Without: the object's own button is clicked (tk2d's item, or NGUI's listener).
+	/// </summary>
+	static void Click(GameObject go, string method)
+	{
+		if (!go.activeInHierarchy) throw new InvalidOperationException(go.name + " is not on screen");
+		if (method != null) { go.SendMessage(method); return; }
+		tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (item != null) item.SimulateClick();
+		else if (listener != null && listener.onClick != null) listener.onClick(go);
+		else throw new InvalidOperationException(go.name + " is not a button");
+	}
+
+	/// <summary>Calls a method with arguments, as a script of the scene (a gift's button) does.</summary>
+	static void Call(GameObject go, string method, string[] args)
+	{
+		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
+		{
+			foreach (MethodInfo m in c.GetType().GetMethods())
+			{
+				ParameterInfo[] ps = m.GetParameters();
+				if (m.Name != method || ps.Length != args.Length) continue;
+				object[] values = new object[ps.Length];
+				for (int i = 0; i < ps.Length; i++)
+				{
+					Type t = ps[i].ParameterType;
+					values[i] = t.IsEnum ? Enum.Parse(t, args[i], true) : Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+				}
+				m.Invoke(c, values);
+				return;
+			}
+		}
+		throw new ArgumentException("no method " + method + " with " + args.Length + " arguments on " + go.name);
+	}
+
+	static void Type(GameObject go, string text)
+	{
+		tk2dUITextInput input = go.GetComponent<tk2dUITextInput>();
+		tk2dTextMesh mesh = go.GetComponent<tk2dTextMesh>();
+		if (input != null) input.Text = text;
+		else if (mesh != null) mesh.text = text;
+		else throw new InvalidOperationException(go.name + " takes no text");
+	}
+
+	static void Slide(GameObject go, float value)
+	{
+		tk2dUIProgressBar bar = go.GetComponent<tk2dUIProgressBar>();
+		tk2dUIScrollbar scroll = go.GetComponent<tk2dUIScrollbar>();
+		if (bar != null) bar.Value = value;
+		else if (scroll != null) scroll.Value = value;
+		else throw new InvalidOperationException(go.name + " is not a slider");
+	}
+
+	static void Toggle(GameObject go, bool? on)
+	{
+		tk2dUIToggleButton toggle = go.GetComponent<tk2dUIToggleButton>();
+		tk2dUIToggleButtonGroup group = go.GetComponent<tk2dUIToggleButtonGroup>();
+		if (toggle != null) toggle.IsOn = on ?? !toggle.IsOn;
+		else if (group != null) group.SelectedIndex = on == false ? 0 : 1;
+		else throw new InvalidOperationException(go.name + " is not a toggle");
+	}
+
+	/// <summary>The screen: the active views, the texts of their labels and inputs, the sprites shown, the GUI.</summary>
+	public static string Screen()
+	{
+		StringBuilder s = new StringBuilder("--- screen ---\n");
+		foreach (GameObject root in Engine.Roots()) Print(root, 0, s);
+		foreach (string gui in Engine.GuiText) s.Append("gui: ").Append(gui).Append('\n');
+		return s.Append("--- end ---\n").ToString();
+	}
+
+	static void Print(GameObject go, int depth, StringBuilder s)
+	{
+		if (!go.activeInHierarchy) return;
+		string indent = new string(' ', 2 * depth);
+		if (go.GetComponent<BaseView>() != null) { s.Append(indent).Append('[').Append(go.name).Append("]\n"); depth++; indent += "  "; }
+		string text = go.GetComponent<tk2dTextMesh>()?.text ?? go.GetComponent<tk2dUITextInput>()?.Text ?? go.GetComponent<UILabel>()?.text;
+		if (!string.IsNullOrEmpty(text)) s.Append(indent).Append(go.name).Append(": ").Append(text).Append('\n');
+		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+		if (sprite != null && sprite.sprite != null) s.Append(indent).Append(go.name).Append(" (").Append(sprite.sprite.name).Append(")\n");
+		tk2dUIToggleButton toggle = go.GetComponent<tk2dUIToggleButton>();
+		if (toggle != null) s.Append(indent).Append(go.name).Append(toggle.IsOn ? " [on]\n" : " [off]\n");
+		foreach (Transform child in go.transform) Print(child.gameObject, depth, s);
+	}
+}

@@ -1,0 +1,80 @@
+using System.IO;
+using Xunit;
+
+/// <summary>Jobs 1, 2, 3, 5 (the form's checks), 7 and 16, and the Escape key of each view, through the example's scene.</summary>
+public class StartTests
+{
+	static Game Guest(string prefs = null)
+	{
+		return new Game(prefs).Do("open guestRegistrationView", "click guestRegistrationView OnCartoonCharcter3",
+			"type guestRegistrationView/textInput Asha", "click guestRegistrationView OnLogin");
+	}
+
+	[Fact]
+	public void TheClientStartsOnTheInitialViewWithTheDefaultTemplatesStored()
+	{
+		string prefs = Game.TempFile("prefs");
+		Game game = new Game(prefs);
+		Assert.StartsWith("--- screen ---\n[initialView]", game.Screen);
+		Assert.Contains("\"TemplateLength\": 7", File.ReadAllText(prefs));
+	}
+
+	[Fact]
+	public void HowToPlayShowsTheHelpAndEscapeReturns()
+	{
+		Game game = new Game().Do("click initialView OnHowToPlay");
+		Assert.Contains("[helpView]", game.Screen);
+		Assert.DoesNotContain("[initialView]", game.Screen);
+		game.Do("key Escape");
+		Assert.Contains("[initialView]", game.Screen);
+		Assert.DoesNotContain("[helpView]", game.Screen);
+	}
+
+	[Fact]
+	public void AGuestLandsInTheMainViewWithNameChipsAndAvatar()
+	{
+		Game game = Guest();
+		Assert.True(game.Shows("[mainView]"));
+		Assert.Contains("userName: Asha", game.Screen);
+		Assert.Contains("userMoney: 30000", game.Screen);
+		Assert.Contains("userImgSpriteRenderer (avatar3)", game.Screen);
+	}
+
+	[Theory]
+	[InlineData("", "x@y.com", "pw", "1", "1", "2000", "Invalid name")]
+	[InlineData("Asha", "not-mail", "pw", "1", "1", "2000", "Invalid email")]
+	[InlineData("Asha", "x@y.com", "", "1", "1", "2000", "Please enter password")]
+	[InlineData("Asha", "x@y.com", "pw", "32", "1", "2000", "Invalid date")]
+	[InlineData("Asha", "x@y.com", "pw", "1", "13", "2000", "Invalid month")]
+	[InlineData("Asha", "x@y.com", "pw", "1", "1", "2016", "Invalid year")]
+	public void TheRegistrationFormNamesEachBadField(string name, string email, string password, string dd, string mm, string yyyy, string message)
+	{
+		Game game = new Game().Do("click initialView OnPlayAsGuest", "click signInRegistrationView OnBackToRegister",
+			"type registerName " + name, "type registerUserName asha", "type registerEmail " + email, "type registerPassword " + password,
+			"type registerDD " + dd, "type registerMM " + mm, "type registerYYYY " + yyyy, "click signInRegistrationView OnWSRegister");
+		Assert.Contains("messageLabel: " + message + "\n", game.Screen);
+	}
+
+	[Fact]
+	public void PlayNowFadesTheMainViewIntoTheTable()
+	{
+		Game game = Guest();
+		Assert.True(game.Shows("[mainView]"));
+		game.Do("click mainView OnPlayNow");
+		Assert.True(game.Shows("[gameview]", 5));
+		Assert.DoesNotContain("[mainView]", game.Screen);
+	}
+
+	[Fact]
+	public void SettingsAreKeptAcrossRunsAndLogoutShowsTheInitialView()
+	{
+		string prefs = Game.TempFile("prefs");
+		Game game = Guest(prefs).Do("click mainView OnSetting", "toggle settingView/toggleButton off", "click settingView OnSoundToggle",
+			"toggle settingView/vToggleButton off", "click settingView OnVibrateToggle");
+		game = Guest(prefs).Do("click mainView OnSetting");
+		Assert.Contains("toggleButton [off]", game.Screen);
+		Assert.Contains("vToggleButton [off]", game.Screen);
+		game.Do("click settingView OnLogout");
+		Assert.StartsWith("--- screen ---\n[initialView]", game.Screen);
+	}
+}
