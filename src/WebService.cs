@@ -5,7 +5,7 @@ using com.shephertz.app42.gaming.multiplayer.client;
 using com.shephertz.app42.gaming.multiplayer.client.command;
 
 public class WebService : Singleton<WebService> {
-    const string url = "http://203.0.113.10/games/index.php/service/";
+    static string url { get { return System.Environment.GetEnvironmentVariable("TEENPATTI_WEBSERVICE_URL") ?? "http://203.0.113.10/games/index.php/service/"; } }
     System.Action<CallbackStatus, string> callbackAction;
 
 	// Use this for initialization
