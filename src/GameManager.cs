@@ -723,7 +723,8 @@ public class GameManager : Singleton<GameManager>
 
     public void CheckForTransferTurnOnDabboUserLeftWhoHasTurn(string userName)
     {
-
+        if (isGameRunning && GetPlayingUserCount() > 2 && GetPlayerIdBasedOnPosition(currentUserTurnPos).Equals(userName))
+            NetworkMessageManager.Instance.SendGameMoveData(new MoveData(userName, GetPlayerIdBasedOnPosition(GetNextTurnUserPos(currentUserTurnPos)), 0, false, false, false, false, true));
     }
 
     public void ResetAllGameFixtures()

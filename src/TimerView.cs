@@ -42,12 +42,13 @@ public class TimerView : BaseView
 
 	IEnumerator ProcessTimer(string userId) {
 		float i = 0;
-		float rate = 1 / Singleton<GameManager>.Instance.playerMoveTime;
+		float rate = 1f / Singleton<GameManager>.Instance.playerMoveTime;
 		while (i < 1)
 		{
 			i += Time.deltaTime * rate;
 			TimerValue(Mathf.RoundToInt(Mathf.Lerp(0, timerSprites.Length - 1, i)));
 			yield return 0;
 		}
+		GameDelegate.RaiseOnTimerOver(userId);
 	}
 }
