@@ -15,7 +15,7 @@ public class appwarp : MonoBehaviour
     private string secretKey = "YOUR_APP42_SECRET_KEY";//Please edit here your App42 game secret Key
 	internal string username;
 	internal string staticRoomId = "1378703389";
-	internal string ip = "203.0.113.10";
+	internal string ip = System.Environment.GetEnvironmentVariable("TEENPATTI_APPWARP_HOST") ?? "203.0.113.10";
 
 	
 	

@@ -29,6 +29,7 @@ public class appwarp1 : MonoBehaviour
 		WarpClient.GetInstance().AddUpdateRequestListener(listen);
 		WarpClient.GetInstance().AddZoneRequestListener(listen);
 		WarpClient.GetInstance().AddTurnBasedRoomRequestListener(listen);
+		WarpClient.GetInstance().Connect(username, string.Empty);
 	}
 	
 	
