@@ -55,7 +55,8 @@ public static class GameScene
 		ui.giftClone.SetActive(false);
 		Object("gift", ui.giftClone.transform).AddComponent<SpriteRenderer>();
 
-		return new[] { data, game.gameObject, appwarp, messages, service, table.gameObject, suffler.gameObject, cards, settings, sound, popups, facebook, storage, ui.gameObject };
+		// UIManager1 leaves and deletes the room on quit before appwarp disconnects.
+		return new[] { data, game.gameObject, ui.gameObject, appwarp, messages, service, table.gameObject, suffler.gameObject, cards, settings, sound, popups, facebook, storage };
 	}
 
 	/// <summary>The room list: rooms are laid out in the scroll area under roomListParent.</summary>

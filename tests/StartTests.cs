@@ -41,12 +41,12 @@ public class StartTests
 	}
 
 	[Theory]
-	[InlineData("", "x@y.com", "pw", "1", "1", "2000", "Invalid name")]
+	[InlineData("", "asha@mail.com", "pw", "1", "1", "2000", "Invalid name")]
 	[InlineData("Asha", "not-mail", "pw", "1", "1", "2000", "Invalid email")]
-	[InlineData("Asha", "x@y.com", "", "1", "1", "2000", "Please enter password")]
-	[InlineData("Asha", "x@y.com", "pw", "32", "1", "2000", "Invalid date")]
-	[InlineData("Asha", "x@y.com", "pw", "1", "13", "2000", "Invalid month")]
-	[InlineData("Asha", "x@y.com", "pw", "1", "1", "2016", "Invalid year")]
+	[InlineData("Asha", "asha@mail.com", "", "1", "1", "2000", "Please enter password")]
+	[InlineData("Asha", "asha@mail.com", "pw", "32", "1", "2000", "Invalid date")]
+	[InlineData("Asha", "asha@mail.com", "pw", "1", "13", "2000", "Invalid month")]
+	[InlineData("Asha", "asha@mail.com", "pw", "1", "1", "2016", "Invalid year")]
 	public void TheRegistrationFormNamesEachBadField(string name, string email, string password, string dd, string mm, string yyyy, string message)
 	{
 		Game game = new Game().Do("click initialView OnPlayAsGuest", "click signInRegistrationView OnBackToRegister",

@@ -17,6 +17,8 @@ namespace UnityEngine
         static readonly HashSet<Component> awoken = new HashSet<Component>(ReferenceEqualityComparer.Instance);
         static readonly HashSet<Component> started = new HashSet<Component>(ReferenceEqualityComparer.Instance);
         static bool quitRequested;
+        static int scripting;
+        internal static int cloning;
 
         /// <summary>Called by Application.LoadLevel with the level's index or name.</summary>
         public static Action<object> LevelLoader;
@@ -31,6 +33,22 @@ namespace UnityEngine
 
         /// <summary>What GUI.Label and GUILayout.Label drew in the last frame.</summary>
         public static readonly List<string> GuiText = new List<string>();
+
+        /// <summary>An object a script makes while the game runs joins the loaded scene, as in Unity.</summary>
+        internal static void Created(GameObject go)
+        {
+            if (scripting > 0 && cloning == 0) { go.live = true; live.Add(go); }
+        }
+
+        /// <summary>Application.LoadLevel: the host builds and loads the level at once (its objects are the scene's, not a script's).</summary>
+        internal static void LoadLevel(object level)
+        {
+            if (LevelLoader == null) return;
+            int depth = scripting;
+            scripting = 0;
+            try { LevelLoader(level); }
+            finally { scripting += depth; }
+        }
 
         internal static IEnumerable<GameObject> LiveObjects()
         {
@@ -57,6 +75,13 @@ namespace UnityEngine
             List<GameObject> loaded = new List<GameObject>();
             foreach (GameObject root in roots) Collect(root, loaded);
             foreach (GameObject go in loaded) { go.live = true; live.Add(go); }
+            scripting++;
+            try { Awaken(loaded); }
+            finally { scripting--; }
+        }
+
+        static void Awaken(List<GameObject> loaded)
+        {
             List<Component> active = new List<Component>();
             foreach (GameObject go in loaded)
                 if (go.activeInHierarchy) active.AddRange(go.components);
@@ -72,6 +97,7 @@ namespace UnityEngine
                 if (go.activeInHierarchy) Deactivate(go);
             foreach (GameObject go in live.ToArray()) { go.destroyed = true; go.live = false; foreach (Component c in go.components) c.destroyed = true; }
             live.Clear();
+            foreach (Coroutine c in running) c.done = true;
             running.Clear();
             toDestroy.Clear();
             awoken.Clear();
@@ -82,6 +108,13 @@ namespace UnityEngine
 
         /// <summary>Runs one frame: Start where due, Update, coroutines, animations, OnGUI, then the destroys.</summary>
         public static void Frame()
+        {
+            scripting++;
+            try { RunFrame(); }
+            finally { scripting--; }
+        }
+
+        static void RunFrame()
         {
             FrameCount++;
             Time.BeginFrame();

@@ -120,6 +120,7 @@ namespace UnityEngine
             Transform t = new Transform();
             t.gameObject = this;
             components.Add(t);
+            Engine.Created(this);
         }
 
         public GameObject gameObject { get { return this; } }
@@ -366,7 +367,10 @@ namespace UnityEngine
         internal static GameObject Clone(GameObject source, Transform parent)
         {
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject copy = CloneTree(source, map);
+            Engine.cloning++;
+            GameObject copy;
+            try { copy = CloneTree(source, map); }
+            finally { Engine.cloning--; }
             Func<object, object> remap = o => o != null && map.TryGetValue(o, out object c) ? c : o;
             foreach (KeyValuePair<object, object> pair in map)
             {

@@ -191,12 +191,12 @@ namespace UnityEngine
 
         public static void LoadLevel(int index)
         {
-            if (Engine.LevelLoader != null) Engine.LevelLoader(index);
+            Engine.LoadLevel(index);
         }
 
         public static void LoadLevel(string name)
         {
-            if (Engine.LevelLoader != null) Engine.LevelLoader(name);
+            Engine.LoadLevel(name);
         }
     }
 
