@@ -30,7 +30,8 @@ public static class GameScene
 		TableInfo table = Add<TableInfo>("TableInfo");
 		CardSuffler suffler = Add<CardSuffler>("CardSuffler");
 		for (int i = 0; i < suffler.girls.Length; i++) suffler.girls[i].name = new[] { "Priya", "Anjali", "Kavya", "Meera" }[i % 4];
-		GameObject cards = Add<CardGenerator>("CardGenerator").gameObject;
+		CardGenerator cards = Add<CardGenerator>("CardGenerator");
+		for (int i = 0; i < cards.cardSprites.Length; i++) cards.cardSprites[i].name = "23456789TJQKA"[i % 13] + "" + "CDHS"[i / 13];
 		GameObject settings = Add<GameSettings>("GameSettings").gameObject;
 		GameObject sound = Add<SoundManager>("SoundManager").gameObject;
 		GameObject popups = Add<PopupManager>("PopupManager").gameObject;
@@ -56,7 +57,7 @@ public static class GameScene
 		Object("gift", ui.giftClone.transform).AddComponent<SpriteRenderer>();
 
 		// UIManager1 leaves and deletes the room on quit before appwarp disconnects.
-		return new[] { data, game.gameObject, ui.gameObject, appwarp, messages, service, table.gameObject, suffler.gameObject, cards, settings, sound, popups, facebook, storage };
+		return new[] { data, game.gameObject, ui.gameObject, appwarp, messages, service, table.gameObject, suffler.gameObject, cards.gameObject, settings, sound, popups, facebook, storage };
 	}
 
 	/// <summary>The room list: rooms are laid out in the scroll area under roomListParent.</summary>
@@ -76,6 +77,9 @@ public static class GameScene
 		table.gameAmountText.transform.parent = view.transform;
 		suffler.roundTextView.transform.parent = view.transform;
 		suffler.roundTextMessage.transform.parent = suffler.roundTextView.transform;
+		suffler.dealerImage.transform.parent = view.transform;
+		suffler.moneyPrefab.AddComponent<SpriteRenderer>().sprite = Sprite("chips");
+		suffler.moneyPrefab.SetActive(false);
 		string[] sit = { "OnOne", "OnTwo", "OnThree", "OnFour", "OnFive", "OnSix" };
 		for (int i = 0; i < view.playersList.Length; i++)
 		{
@@ -102,7 +106,7 @@ public static class GameScene
 	static void Card(Transform card, Component view)
 	{
 		card.parent = view.transform;
-		card.gameObject.AddComponent<SpriteRenderer>();
+		card.gameObject.AddComponent<SpriteRenderer>().sprite = Sprite("back");
 		card.gameObject.SetActive(false);
 	}
 

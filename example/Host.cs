@@ -90,21 +90,24 @@ public class Host
 	}
 
 	/// <summary>
-	/// An object by path: names from a root separated by '/'; the first name may also be any
-	/// object's in the scene.
+	/// An object by path: names separated by '/', each found anywhere below the one before it (the
+	/// first anywhere in the scene), e.g. "signInRegistrationView/textInput".
 	/// </summary>
 	public static GameObject Find(string path)
 	{
-		string[] parts = path.Split('/', 2);
-		foreach (GameObject root in Engine.Roots())
+		GameObject found = null;
+		foreach (string name in path.Split('/'))
 		{
-			GameObject first = root.name == parts[0] ? root : Search(root.transform, parts[0]);
-			if (first == null) continue;
-			if (parts.Length == 1) return first;
-			Transform rest = first.transform.Find(parts[1]);
-			if (rest != null) return rest.gameObject;
+			GameObject next = null;
+			if (found == null)
+			{
+				foreach (GameObject root in Engine.Roots())
+					if ((next = root.name == name ? root : Search(root.transform, name)) != null) break;
+			}
+			else next = Search(found.transform, name);
+			found = next ?? throw new ArgumentException("no object " + path);
 		}
-		throw new ArgumentException("no object " + path);
+		return found;
 	}
 
 	static GameObject Search(Transform t, string name)
@@ -124,7 +127,7 @@ public class Host
 	/// </summary>
 	static void Click(GameObject go, string method)
 	{
-		if (!go.activeInHierarchy) throw new InvalidOperationException(go.name + " is not on screen");
+		if (!go.activeInHierarchy || SlidOut(go)) throw new InvalidOperationException(go.name + " is not on screen");
 		if (method != null) { go.SendMessage(method); return; }
 		tk2dUIItem item = go.GetComponent<tk2dUIItem>();
 		UIEventListener listener = go.GetComponent<UIEventListener>();
@@ -191,17 +194,52 @@ public class Host
 		return s.Append("--- end ---\n").ToString();
 	}
 
+	/// <summary>A view whose show animation last played backwards to its start is off screen, though active.</summary>
+	static bool SlidOut(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			Animation a = t.GetComponent<Animation>();
+			if (a == null) continue;
+			foreach (string clip in new[] { Literals.CONTROL_PANEL, Literals.PROGRESS_POPUP, Literals.DABBO })
+				if (a[clip] != null && a[clip].speed < 0 && a[clip].time <= 0) return true;
+		}
+		return false;
+	}
+
+	static bool HasView(Transform t)
+	{
+		foreach (Transform child in t)
+			if (child.GetComponent<BaseView>() != null || HasView(child)) return true;
+		return false;
+	}
+
 	static void Print(GameObject go, int depth, StringBuilder s)
 	{
 		if (!go.activeInHierarchy) return;
 		string indent = new string(' ', 2 * depth);
-		if (go.GetComponent<BaseView>() != null) { s.Append(indent).Append('[').Append(go.name).Append("]\n"); depth++; indent += "  "; }
+		if (go.GetComponent<BaseView>() != null)
+		{
+			s.Append(indent).Append('[').Append(go.name).Append(SlidOut(go) ? "] (slid out)\n" : "]\n");
+			depth++;
+			indent += "  ";
+		}
+		else if (depth == 0 && !HasView(go.transform))
+		{
+			StringBuilder inside = new StringBuilder();
+			foreach (Transform child in go.transform) Print(child.gameObject, 1, inside);
+			if (inside.Length > 0) s.Append(go.name).Append(":\n").Append(inside);
+			return;
+		}
 		string text = go.GetComponent<tk2dTextMesh>()?.text ?? go.GetComponent<tk2dUITextInput>()?.Text ?? go.GetComponent<UILabel>()?.text;
 		if (!string.IsNullOrEmpty(text)) s.Append(indent).Append(go.name).Append(": ").Append(text).Append('\n');
 		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
 		if (sprite != null && sprite.sprite != null) s.Append(indent).Append(go.name).Append(" (").Append(sprite.sprite.name).Append(")\n");
 		tk2dUIToggleButton toggle = go.GetComponent<tk2dUIToggleButton>();
 		if (toggle != null) s.Append(indent).Append(go.name).Append(toggle.IsOn ? " [on]\n" : " [off]\n");
+		Transform deactive = go.transform.Find("Deactive");
+		if (go.GetComponent<tk2dUIItem>() != null && go.GetComponent<BaseView>() == null)
+			s.Append(indent).Append(go.name).Append(deactive != null && deactive.gameObject.activeSelf ? " (button, greyed)\n" : " (button)\n");
 		foreach (Transform child in go.transform) Print(child.gameObject, depth, s);
 	}
 }

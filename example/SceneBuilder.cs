@@ -48,7 +48,8 @@ public static class SceneBuilder
 	/// <summary>
 	/// Gives every empty serialized reference of a game script (and a scroll area's layout container)
 	/// an object of its own, a child named after the field: views start hidden, the rest shown. A
-	/// reference to the exact type of a script above it points at that script.
+	/// reference to the exact type of a script above it points at that script; a script's animation
+	/// is on its own object.
 	/// </summary>
 	public static void Fill(Component c)
 	{
@@ -92,11 +93,11 @@ public static class SceneBuilder
 	static object Make(Type t, string name, Component owner)
 	{
 		if (t == typeof(Sprite)) return Sprite(name);
+		if (t == typeof(Animation)) return owner.GetComponent<Animation>() ?? Clips(owner.gameObject.AddComponent<Animation>(), ClipsOf(owner));
 		GameObject go = Object(name, owner.transform, !typeof(BaseView).IsAssignableFrom(t));
 		if (t == typeof(GameObject)) return go;
 		if (t == typeof(Transform)) return go.transform;
 		Component c = go.AddComponent(t);
-		if (c is Animation a) Clips(a, ClipsOf(owner));
 		Fill(c);
 		return c;
 	}
