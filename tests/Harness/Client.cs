@@ -11,7 +11,8 @@ public sealed class Client : IDisposable
 	readonly List<string> lines = new List<string>();
 	int mark;
 
-	public Client(string args = "")
+	/// <summary>settings: more environment variables for this client, "NAME=value".</summary>
+	public Client(string args = "", params string[] settings)
 	{
 		Servers.Start();
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\" " + args);
@@ -19,6 +20,7 @@ public sealed class Client : IDisposable
 		start.RedirectStandardOutput = true;
 		start.UseShellExecute = false;
 		start.Environment["TEENPATTI_PREFS"] = Game.TempFile("prefs");
+		foreach (string setting in settings) start.Environment[setting.Split('=')[0]] = setting.Substring(setting.IndexOf('=') + 1);
 		process = Process.Start(start);
 		process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
 		process.BeginOutputReadLine();
