@@ -102,7 +102,10 @@ public class Host
 			if (found == null)
 			{
 				foreach (GameObject root in Engine.Roots())
-					if ((next = root.name == name ? root : Search(root.transform, name)) != null) break;
+				{
+					GameObject match = root.name == name ? root : Search(root.transform, name);
+					if (match != null && (next == null || !next.activeInHierarchy)) next = match;
+				}
 			}
 			else next = Search(found.transform, name);
 			found = next ?? throw new ArgumentException("no object " + path);
@@ -110,15 +113,17 @@ public class Host
 		return found;
 	}
 
+	/// <summary>The first object of that name on screen, else the first at all.</summary>
 	static GameObject Search(Transform t, string name)
 	{
+		GameObject any = null;
 		foreach (Transform child in t)
 		{
-			if (child.name == name) return child.gameObject;
-			GameObject found = Search(child, name);
-			if (found != null) return found;
+			GameObject found = child.name == name ? child.gameObject : Search(child, name);
+			if (found != null && found.activeInHierarchy) return found;
+			any = any ?? found;
 		}
-		return null;
+		return any;
 	}
 
 	/// <summary>

@@ -24,12 +24,11 @@ public static class Program
 		while (!Engine.HasQuit)
 		{
 			long start = clock.ElapsedMilliseconds;
+			host.BeforeFrame();
+			Engine.Frame();
 			while (!host.Waiting && lines.TryTake(out string line))
 				if (!host.Execute(line)) break;
 			if (lines.IsCompleted && !host.Waiting && !Engine.HasQuit) host.Execute("quit");
-			if (Engine.HasQuit) break;
-			host.BeforeFrame();
-			Engine.Frame();
 			int rest = 33 - (int)(clock.ElapsedMilliseconds - start);
 			if (rest > 0) Thread.Sleep(rest);
 		}

@@ -6,7 +6,7 @@ public class StartTests
 {
 	static Game Guest(string prefs = null)
 	{
-		return new Game(prefs).Do("open guestRegistrationView", "click guestRegistrationView OnCartoonCharcter3",
+		return new Game(prefs).Do("click initialView HideView", "open guestRegistrationView", "click guestRegistrationView OnCartoonCharcter3",
 			"type guestRegistrationView/textInput Asha", "click guestRegistrationView OnLogin");
 	}
 
@@ -76,5 +76,39 @@ public class StartTests
 		Assert.Contains("vToggleButton [off]", game.Screen);
 		game.Do("click settingView OnLogout");
 		Assert.StartsWith("--- screen ---\n[initialView]", game.Screen);
+	}
+
+	static void Escapes(Game game, string open, string shown, string back)
+	{
+		game.Do(open);
+		Assert.Contains(shown, game.Screen);
+		game.Do("key Escape", "wait 0.5");
+		Assert.DoesNotContain(shown, game.Screen);
+		Assert.Contains(back, game.Screen);
+	}
+
+	[Fact]
+	public void EscapeClosesEachViewTheWayItsCodeSays()
+	{
+		Game game = new Game();
+		Escapes(game, "click initialView OnPlayAsGuest", "[signInRegistrationView]", "[initialView]");
+		Escapes(game, "open guestRegistrationView", "[guestRegistrationView]", "[initialView]");
+		game = Guest();
+		Assert.True(game.Shows("[mainView]"));
+		Escapes(game, "click mainView OnSetting", "[settingView]", "[mainView]");
+		Escapes(game, "click mainView OnRequestAmount", "[requestForAmountView]", "[mainView]");
+		game.Do("click mainView OnPlayNow");
+		Assert.True(game.Shows("[gameview]", 5));
+		Escapes(game, "click gameview OnChatWindow", "[chatView]", "[gameview]");
+		game.Do("click gameview OnChatWindow");
+		Escapes(game, "click chatView OnNewTemplate", "[templateView]", "[chatView]");
+		game.Do("key Escape", "wait 0.5");
+		Escapes(game, "click seat1 OnGift", "[giftView]", "[gameview]");
+		Escapes(game, "key Escape", "[inGamePauseView]", "[gameview]");
+		game.Do("click inGamePauseView OnBackToLobby", "click gameview OnExit", "click inGamePauseView OnClose");
+		game.Do("open mainView", "key Escape", "wait 0.5");
+		Assert.StartsWith("--- screen ---\n[initialView]", game.Screen);
+		game.Do("key Escape", "wait 0.5");
+		Assert.True(UnityEngine.Engine.HasQuit);
 	}
 }
