@@ -5,11 +5,8 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>Jobs 4, 5, 6 (up to AppWarp), 15 and the chips sent to the web service, through the example's scene.</summary>
-public class WebServiceJobTests : IDisposable
+public class WebServiceJobTests
 {
-	/// <summary>The signed-in client quits, so no later test meets its user online at AppWarp.</summary>
-	public void Dispose() { UnityEngine.Engine.Quit(); }
-
 	static JObject Data()
 	{
 		Servers.Start();

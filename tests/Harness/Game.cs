@@ -10,10 +10,18 @@ public sealed class Game
 
 	public Game(string prefs = null)
 	{
-		Servers.Start();
+		QuitCurrent();
 		Environment.SetEnvironmentVariable("TEENPATTI_PREFS", prefs ?? TempFile("prefs"));
 		Engine.LoadScene(GameScene.Build());
 		Frame();
+	}
+
+	/// <summary>The game running in the test process quits, as a player closing it would: its user goes offline.</summary>
+	public static void QuitCurrent()
+	{
+		Servers.Start();
+		Engine.Quit();
+		Thread.Sleep(100);
 	}
 
 	public static string TempFile(string name)
