@@ -161,6 +161,7 @@ public static class GameScene
 		board.recordItem.transform.parent = board.content;
 		board.recordItem.SetActive(false);
 		item.offlineSprite.SetActive(false);
+		item.onlineSprite.AddComponent<SpriteRenderer>().sprite = Sprite("online");
 	}
 
 	/// <summary>The dealers to choose from: objects named by the girl's id, showing her sprite.</summary>

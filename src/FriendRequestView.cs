@@ -139,7 +139,7 @@ public class FriendRequestView : BaseView {
 		{
 			friendsRequestView.HideView();
 			appwarp.GetInstance().UnSubscribeRoom(appwarp.GetInstance().myCurrentRoomId);
-			appwarp.GetInstance().myCurrentRoomId = string.Empty;
+			GameManager.Instance.amIRoomCreator = false;
 		}
 		
 	}	

@@ -89,6 +89,8 @@ public class PrivateTableView : BaseView
     	// Creates the room with the current BootAmount, which is 0 if the slider was never moved
     	// after opening.
     	HideView();
-        appwarp.GetInstance().CreateNewPrivateRoom(BootAmount);
+        TableInfo.Instance.BootAmount = BootAmount;
+        TableInfo.Instance.SetTableProperties();
+        appwarp.GetInstance().CreateNewPrivateTurnRoom(BootAmount);
     }   
 }

@@ -21,6 +21,8 @@ public class RequestItem : MonoBehaviour
 
 	public void OnRequestAccept()
 	{
+		TableInfo.Instance.BootAmount = float.Parse(bootAmount);
+		TableInfo.Instance.SetTableProperties();
 		UIManager1.Instance.friendRequestView.OnRequestAccept(roomId);
 		Destroy(gameObject);
 		UIManager1.Instance.friendRequestView.totalRequest--;

@@ -3,13 +3,9 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Facebook sign-in (job 18) and the App42 storage behind the leaderboard (19) and sent chips (12).</summary>
+/// <summary>Facebook sign-in refused, and the App42 storage behind the leaderboard (19) and sent chips (12); the jobs themselves are in FacebookJobTests.</summary>
 public class FacebookTests
 {
-	const string Friends = @"{ ""user"": { ""id"": ""fb1"", ""first_name"": ""Asha"", ""last_name"": ""Rao"", ""email"": ""asha@example.com"", ""picture"": ""file:///tmp/asha.png"" },
-		""friends"": [ { ""id"": ""fb2"", ""first_name"": ""Ravi"", ""last_name"": ""Kumar"", ""picture"": """", ""installed"": true },
-			{ ""id"": ""fb3"", ""first_name"": ""Meera"", ""last_name"": ""Shah"", ""picture"": """", ""installed"": false } ] }";
-
 	static string storage;
 
 	/// <summary>FacebookManager's internal fields (the tests don't see the game's internals).</summary>
@@ -66,29 +62,6 @@ public class FacebookTests
 			ui.messageView.gameObject, ui.popupsView.gameObject, Add<GameManager>("GameManager").gameObject,
 			Add<FacebookManager>("FacebookManager").gameObject, Add<StorageApi>("StorageApi").gameObject);
 		return ui;
-	}
-
-	[Fact]
-	public void SigningInWithAFriendsFileKnowsTheUserAndInstalledFriendsAndMakesTheRecord()
-	{
-		string file = Path.GetTempFileName();
-		File.WriteAllText(file, Friends);
-		UIManager1 ui = Scene(file);
-		int raised = 0;
-		FacebookManager.OnFacebookLogin count = () => raised++;
-		FacebookManager.onFacebookLogin += count;
-		ui.initialView.OnLoginWithFB();
-		FacebookManager.onFacebookLogin -= count;
-
-		FacebookFriend user = Get<FacebookFriend>("user");
-		Assert.Equal(1, raised);
-		Assert.Equal(new[] { "fb1", "Asha", "Rao", "asha@example.com" }, new[] { user.id, user.firstName, user.lastName, user.email });
-		Assert.Equal(new[] { "fb2" }, Get<List<FacebookFriend>>("appInstalledFacebookFriends").ConvertAll(f => f.id));
-		Assert.Equal(new Dictionary<string, bool> { { "fb2", false } }, Get<Dictionary<string, bool>>("appInFBFriends"));
-		Assert.False(ui.initialView.gameObject.activeSelf);
-		Assert.True(GameManager.Instance.isLoginWithFB);
-		Assert.Equal("Asha Rao", GameManager.Instance.iam.name);
-		Assert.Contains("\"FACEBOOK_ID\": \"fb1\"", File.ReadAllText(storage));
 	}
 
 	[Theory]
