@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public class Host
@@ -31,7 +32,11 @@ public class Host
 	/// <summary>Carries out one command line; returns false for quit.</summary>
 	public bool Execute(string line)
 	{
-		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		line = line.Trim();
+		MatchCollection tokens = Regex.Matches(line, "\"[^\"]*\"|\\S+");
+		string[] words = new string[tokens.Count];
+		for (int i = 0; i < words.Length; i++) words[i] = tokens[i].Value.Trim('"');
+		Func<int, string> Rest = from => from < tokens.Count ? line.Substring(tokens[from].Index).Trim('"') : string.Empty;
 		if (words.Length == 0 || words[0].StartsWith("#")) return true;
 		Console.WriteLine("> " + line.Trim());
 		try
@@ -39,15 +44,15 @@ public class Host
 			switch (words[0])
 			{
 				case "click": Click(Find(words[1]), words.Length > 2 ? words[2] : null); break;
-				case "call": Call(Find(words[1]), words[2], Rest(words, 3).Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
-				case "type": Type(Find(words[1]), Rest(words, 2)); break;
+				case "call": Call(Find(words[1]), words[2], words[3..]); break;
+				case "type": Type(Find(words[1]), Rest(2)); break;
 				case "slide": Slide(Find(words[1]), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 				case "toggle": Toggle(Find(words[1]), words.Length > 2 ? words[2] == "on" : (bool?)null); break;
 				case "open": Find(words[1]).SetActive(true); break;
 				case "key": Input.PressKey(Key(words[1])); break;
 				case "hold": Hold(Key(words[1]), float.Parse(words[2], CultureInfo.InvariantCulture)); break;
 				case "wait": waitUntil = Time.time + float.Parse(words[1], CultureInfo.InvariantCulture); break;
-				case "waitfor": textDeadline = Time.time + float.Parse(words[1], CultureInfo.InvariantCulture); waitText = Rest(words, 2); break;
+				case "waitfor": textDeadline = Time.time + float.Parse(words[1], CultureInfo.InvariantCulture); waitText = Rest(2); break;
 				case "network": Application.internetReachability = words[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
 				case "pause": Engine.SendApplicationPause(words[1] == "on"); break;
 				case "show": Console.Write(Screen()); break;
@@ -60,11 +65,6 @@ public class Host
 			Console.WriteLine("command failed: " + e.Message);
 		}
 		return true;
-	}
-
-	static string Rest(string[] words, int from)
-	{
-		return from < words.Length ? string.Join(" ", words, from, words.Length - from) : string.Empty;
 	}
 
 	static KeyCode Key(string name)
