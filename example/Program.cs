@@ -10,7 +10,14 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Engine.LoadScene(GameScene.Build());
+		string option = args.Length > 0 ? args[0] : string.Empty;
+		if (option == "photon")
+		{
+			Engine.LevelLoader = PhotonScene.Load;
+			Engine.LoadScene(PhotonScene.Lobby());
+		}
+		else if (option == "old") Engine.LoadScene(PhotonScene.Old());
+		else Engine.LoadScene(GameScene.Build());
 		Host host = new Host();
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() =>
