@@ -77,6 +77,7 @@ public class Host
 
 	void Hold(KeyCode key, float seconds)
 	{
+		if (holdUntil > 0) Input.HoldKey(held, false);
 		held = key;
 		holdUntil = Time.time + seconds;
 		waitUntil = holdUntil;

@@ -78,8 +78,7 @@ public class PhotonJobTests
 			int connects = 0;
 			ConnectionRequestDelegate.OnConnectToNetwork count = state => connects++;
 			ConnectionRequestDelegate.onConnectToNetwork += count;
-			Game game = new Game();
-			Engine.LoadScene(PhotonScene.Old());
+			Game game = new Game(scene: PhotonScene.Old);
 			try
 			{
 				game.Do("click initialView OnPlayAsGuest", "type signInRegistrationView/textInput vikram", "type signInRegistrationView/passwordInput vikram123",

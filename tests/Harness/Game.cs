@@ -8,11 +8,12 @@ public sealed class Game
 {
 	readonly Host host = new Host();
 
-	public Game(string prefs = null)
+	/// <summary>scene: the start option's scene (the main game scene unless named).</summary>
+	public Game(string prefs = null, Func<GameObject[]> scene = null)
 	{
 		QuitCurrent();
 		Environment.SetEnvironmentVariable("TEENPATTI_PREFS", prefs ?? TempFile("prefs"));
-		Engine.LoadScene(GameScene.Build());
+		Engine.LoadScene((scene ?? GameScene.Build)());
 		Frame();
 	}
 
