@@ -10,7 +10,8 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Engine.LoadScene(GameScene.Build());
+		if (args.Length > 0 && args[0] == "appwarp1") Engine.LoadScene(AppWarpTestScene.Build());
+		else Engine.LoadScene(GameScene.Build());
 		Host host = new Host();
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() =>

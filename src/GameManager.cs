@@ -1617,7 +1617,7 @@ public class GameManager : Singleton<GameManager>
                 {
                     isConnectionLost = false;
                     Debug.Log("Yesssssssssssss Conncetion Done");
-                    appwarp.GetInstance().DisconnectFromNetwork();
+                    com.shephertz.app42.gaming.multiplayer.client.WarpClient.GetInstance().Disconnect();
                 }
             }
         }

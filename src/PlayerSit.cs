@@ -734,7 +734,7 @@ public class PlayerSit : BaseView
 				chatMessage.text = chatData.chatMessage;
 				chatView.ShowView();
     		}
-    		else if(sender.Equals(userID))
+    		else if(!chatData.isPrivateChat)
     		{
 				chatMessage.text = chatData.chatMessage;
 				chatView.ShowView();

@@ -5,18 +5,16 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using AssemblyCSharp;
 using com.shephertz.app42.gaming.multiplayer.client;
 using com.shephertz.app42.gaming.multiplayer.client.events;
 using com.shephertz.app42.gaming.multiplayer.client.listener;
-using UnityEngine;
 using Xunit;
 
 /// <summary>WarpClient against the AppWarp server stand-in, in process.</summary>
 public class AppWarpTests
 {
 	/// <summary>Writes each callback as one line of text.</summary>
-	class Rec : ConnectionRequestListener, ChatRequestListener, LobbyRequestListener, NotifyListener, RoomRequestListener, UpdateRequestListener, ZoneRequestListener, TurnBasedRoomListener
+	internal class Rec : ConnectionRequestListener, ChatRequestListener, LobbyRequestListener, NotifyListener, RoomRequestListener, UpdateRequestListener, ZoneRequestListener, TurnBasedRoomListener
 	{
 		public readonly List<string> log = new List<string>();
 		public string room;
@@ -35,7 +33,7 @@ public class AppWarpTests
 		public void onGameStopped(string s, string r) { L("stopped"); }
 		public void onSubscribeRoomDone(RoomEvent e) { L("sub " + e.getResult()); }
 		public void onJoinRoomDone(RoomEvent e) { L("join " + e.getResult()); }
-		public void onGetLiveRoomInfoDone(LiveRoomInfoEvent e) { L("info " + (e.getJoinedUsers() == null ? "null" : string.Join(",", e.getJoinedUsers())) + " " + string.Join(",", e.getProperties().Select(p => p.Key + "=" + p.Value))); }
+		public void onGetLiveRoomInfoDone(LiveRoomInfoEvent e) { L("info " + (e.getResult() != 0 ? e.getResult() + "" : (e.getJoinedUsers() == null ? "null" : string.Join(",", e.getJoinedUsers())) + " " + string.Join(",", e.getProperties().Select(p => p.Key + "=" + p.Value)))); }
 		public void onUpdatePropertyDone(LiveRoomInfoEvent e) { L("updated " + e.getResult()); }
 		public void onSendUpdateDone(byte r) { L("peersDone " + r); }
 		public void onCreateRoomDone(RoomEvent e) { room = e.getData().getId(); L("create " + e.getResult()); }
@@ -44,9 +42,9 @@ public class AppWarpTests
 		public void onSetCustomUserDataDone(LiveUserInfoEvent e) { L("setData " + e.getResult()); }
 		public void onGetMatchedRoomsDone(MatchedRoomsEvent e) { L("matched " + string.Join(",", e.getRoomsData().Select(d => d.getId()))); }
 		public void onSendMoveDone(byte r) { L("moveDone " + r); }
-		public void onJoinLobbyDone(LobbyEvent e) { } public void onSubscribeLobbyDone(LobbyEvent e) { } public void onUnSubscribeLobbyDone(LobbyEvent e) { }
+		public void onJoinLobbyDone(LobbyEvent e) { } public void onSubscribeLobbyDone(LobbyEvent e) { L("lobbySub " + e.getResult()); } public void onUnSubscribeLobbyDone(LobbyEvent e) { }
 		public void onRoomCreated(RoomData d) { } public void onRoomDestroyed(RoomData d) { } public void onUserLeftLobby(LobbyData d, string u) { }
-		public void onUserJoinedLobby(LobbyData d, string u) { }
+		public void onUserJoinedLobby(LobbyData d, string u) { L("lobby " + u); }
 		public void onUserChangeRoomProperty(RoomData d, string s, Dictionary<string, object> p, Dictionary<string, string> l) { }
 		public void onUnSubscribeRoomDone(RoomEvent e) { } public void onLeaveRoomDone(RoomEvent e) { } public void onDeleteRoomDone(RoomEvent e) { }
 		public void onStartGameDone(byte r) { } public void onStopGameDone(byte r) { }
@@ -65,13 +63,20 @@ public class AppWarpTests
 	readonly string host = Server();
 	readonly List<(WarpClient c, Rec r)> clients = new List<(WarpClient, Rec)>();
 
+	/// <summary>A recorder on every listener of the client.</summary>
+	internal static Rec Listen(WarpClient c)
+	{
+		Rec r = new Rec();
+		c.AddConnectionRequestListener(r); c.AddChatRequestListener(r); c.AddLobbyRequestListener(r); c.AddNotificationListener(r);
+		c.AddRoomRequestListener(r); c.AddUpdateRequestListener(r); c.AddZoneRequestListener(r); c.AddTurnBasedRoomRequestListener(r);
+		return r;
+	}
+
 	/// <summary>A client with a recorder on every listener, connecting as name.</summary>
 	(WarpClient c, Rec r) Client(string name, bool wait = true, WarpClient c = null)
 	{
 		c = c ?? new WarpClient(host);
-		Rec r = new Rec();
-		c.AddConnectionRequestListener(r); c.AddChatRequestListener(r); c.AddLobbyRequestListener(r); c.AddNotificationListener(r);
-		c.AddRoomRequestListener(r); c.AddUpdateRequestListener(r); c.AddZoneRequestListener(r); c.AddTurnBasedRoomRequestListener(r);
+		Rec r = Listen(c);
 		clients.Add((c, r));
 		c.Connect(name, string.Empty);
 		if (wait) Until(r, "connect 0");
@@ -214,26 +219,5 @@ public class AppWarpTests
 		Assert.Equal(2, a.c.GetConnectionState());
 		a.c.RecoverConnection();
 		Until(a.r, "connect 5");
-	}
-
-	[Fact]
-	public void TheTestClientJoinsARoomStartsTheGameAndMoves()
-	{
-		GameObject go = new GameObject("appwarp1");
-		appwarp1 warp = go.AddComponent<appwarp1>();
-		Listener1 listener = go.AddComponent<Listener1>();
-		warp.ipAddress = host;
-		Engine.LoadScene(go);
-		void Frames(string text)
-		{
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!listener.getDebug().Contains(text) && watch.ElapsedMilliseconds < 5000) { Engine.Frame(); Thread.Sleep(2); }
-			Assert.Contains(text, string.Join("\n", Engine.GuiText));
-		}
-		Frames("onConnectDone : 0");
-		Input.PressKey(KeyCode.J); Frames("onJoinRoomDone : 0");
-		Input.PressKey(KeyCode.S); Frames("onGameStarted : D");
-		Input.PressKey(KeyCode.C); Frames("onMoveCompleted by : D");
-		Engine.Quit();
 	}
 }

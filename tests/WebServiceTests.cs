@@ -118,6 +118,7 @@ public class WebServiceTests
 		Engine.LoadScene(service.gameObject);
 		Engine.Frame();
 		List<(WebService.CallbackStatus, string)> answers = new List<(WebService.CallbackStatus, string)>();
+		string setting = Environment.GetEnvironmentVariable("TEENPATTI_WEBSERVICE_URL");
 		foreach (string address in new[] { url, Url(FreePort()) })
 		{
 			Environment.SetEnvironmentVariable("TEENPATTI_WEBSERVICE_URL", address);
@@ -126,7 +127,7 @@ public class WebServiceTests
 			int expected = answers.Count + 1;
 			while (answers.Count < expected && clock.Elapsed.TotalSeconds < 10) { Engine.Frame(); System.Threading.Thread.Sleep(5); }
 		}
-		Environment.SetEnvironmentVariable("TEENPATTI_WEBSERVICE_URL", null);
+		Environment.SetEnvironmentVariable("TEENPATTI_WEBSERVICE_URL", setting);
 		Assert.Equal(2, answers.Count);
 		Assert.Equal(WebService.CallbackStatus.Success, answers[0].Item1);
 		Dictionary<string, object> json = (Dictionary<string, object>)MiniJSON.Json.Deserialize(answers[0].Item2);
