@@ -17,6 +17,7 @@ public static class Program
 			Engine.LoadScene(PhotonScene.Lobby());
 		}
 		else if (option == "old") Engine.LoadScene(PhotonScene.Old());
+		else if (option == "appwarp1") Engine.LoadScene(AppWarpTestScene.Build());
 		else Engine.LoadScene(GameScene.Build());
 		Host host = new Host();
 		BlockingCollection<string> lines = new BlockingCollection<string>();
