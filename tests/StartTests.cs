@@ -7,7 +7,7 @@ public class StartTests
 	static Game Guest(string prefs = null)
 	{
 		return new Game(prefs).Do("click initialView HideView", "open guestRegistrationView", "click guestRegistrationView OnCartoonCharcter3",
-			"type guestRegistrationView/textInput Asha", "click guestRegistrationView OnLogin");
+			"type guestRegistrationView/textInput Kavya", "click guestRegistrationView OnLogin");
 	}
 
 	[Fact]
@@ -35,7 +35,7 @@ public class StartTests
 	{
 		Game game = Guest();
 		Assert.True(game.Shows("[mainView]"));
-		Assert.Contains("userName: Asha", game.Screen);
+		Assert.Contains("userName: Kavya", game.Screen);
 		Assert.Contains("userMoney: 30000", game.Screen);
 		Assert.Contains("userImgSpriteRenderer (avatar3)", game.Screen);
 	}
