@@ -8,7 +8,7 @@ using com.shephertz.app42.gaming.multiplayer.client;
 using Xunit;
 
 /// <summary>The AppWarp jobs (3, 6, 10, 11, 12, 17, 22, 23, 24, 25) run through the example against the stand-in servers.</summary>
-public class AppWarpJobTests
+public class AppWarpJobTests : InProcess
 {
 	/// <summary>A WarpClient of the test's own that asks the AppWarp server what it holds.</summary>
 	class Probe

@@ -10,7 +10,7 @@ using Xunit;
 /// process, the other in the test process (Game), where the request row can be clicked: the row is named
 /// by its sender ("Asha Rao"), and the example's paths can't hold a space.
 /// </summary>
-public class FacebookJobTests
+public class FacebookJobTests : InProcess
 {
 	static readonly Dictionary<string, string> Names = new Dictionary<string, string> { { "a", "Asha Rao" }, { "r", "Ravi Kumar" }, { "m", "Meena Shah" }, { "k", "Kiran Das" } };
 	static readonly string[] PrivateTable = { "click mainView OnVIP", "slide privateTableView/progressBar 0.5", "click privateTableView OnSlide", "click privateTableView OnCreateTable" };

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 26-28 (two clients started with the example's photon option) and 29 (the old views, the example's old option, in process).</summary>
-public class PhotonJobTests
+public class PhotonJobTests : InProcess
 {
 	/// <summary>The first client's RoomList button creates the room (its random join fails), the second's joins it; both load the table level.</summary>
 	static Client[] TwoInRoom()
@@ -75,10 +75,10 @@ public class PhotonJobTests
 		using (Client asha = Seated.SignIn("asha", "asha123").Do("click roomItem(Clone) OnRoomSelect", "waitfor 20 playerName: Asha"))
 		{
 			Assert.True(asha.Prints("found: playerName: Asha", 30), asha.Output);
+			Game game = new Game(scene: PhotonScene.Old);
 			int connects = 0;
 			ConnectionRequestDelegate.OnConnectToNetwork count = state => connects++;
 			ConnectionRequestDelegate.onConnectToNetwork += count;
-			Game game = new Game(scene: PhotonScene.Old);
 			try
 			{
 				game.Do("click initialView OnPlayAsGuest", "type signInRegistrationView/textInput vikram", "type signInRegistrationView/passwordInput vikram123",

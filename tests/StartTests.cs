@@ -2,7 +2,7 @@ using System.IO;
 using Xunit;
 
 /// <summary>Jobs 1, 2, 3, 5 (the form's checks), 7 and 16, and the Escape key of each view, through the example's scene.</summary>
-public class StartTests
+public class StartTests : InProcess
 {
 	static Game Guest(string prefs = null)
 	{

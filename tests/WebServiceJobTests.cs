@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>Jobs 4, 5, 6 (up to AppWarp), 15 and the chips sent to the web service, through the example's scene.</summary>
-public class WebServiceJobTests
+public class WebServiceJobTests : InProcess
 {
 	static JObject Data()
 	{

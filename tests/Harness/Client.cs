@@ -14,7 +14,7 @@ public sealed class Client : IDisposable
 	/// <summary>settings: more environment variables for this client, "NAME=value".</summary>
 	public Client(string args = "", params string[] settings)
 	{
-		Game.QuitCurrent();
+		Servers.Start();
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\" " + args);
 		start.RedirectStandardInput = true;
 		start.RedirectStandardOutput = true;

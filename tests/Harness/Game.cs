@@ -1,7 +1,17 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
+
+/// <summary>Base of the test classes that run a game in the test process: it quits after each test, so its user is offline for the next.</summary>
+public class InProcess : IDisposable
+{
+	public void Dispose()
+	{
+		Game.QuitCurrent();
+	}
+}
 
 /// <summary>One game client in the test process: the example's scene on the engine, driven by the example's commands.</summary>
 public sealed class Game
@@ -12,9 +22,24 @@ public sealed class Game
 	public Game(string prefs = null, Func<GameObject[]> scene = null)
 	{
 		QuitCurrent();
+		ForgetListeners();
 		Environment.SetEnvironmentVariable("TEENPATTI_PREFS", prefs ?? TempFile("prefs"));
 		Engine.LoadScene((scene ?? GameScene.Build)());
 		Frame();
+	}
+
+	/// <summary>
+	/// A game in the test process starts as a new process would: the scripts' static events hold no
+	/// listener of an earlier game (a seat subscribes in Start and never unsubscribes).
+	/// </summary>
+	static void ForgetListeners()
+	{
+		foreach (Type type in typeof(BaseView).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+		}
 	}
 
 	/// <summary>The game running in the test process quits, as a player closing it would: its user goes offline.</summary>
