@@ -78,6 +78,7 @@ public static class GameScene
 		suffler.roundTextView.transform.parent = view.transform;
 		suffler.roundTextMessage.transform.parent = suffler.roundTextView.transform;
 		suffler.dealerImage.transform.parent = view.transform;
+		suffler.dealerImage.sprite = suffler.girls[0];
 		suffler.moneyPrefab.AddComponent<SpriteRenderer>().sprite = Sprite("chips");
 		suffler.moneyPrefab.SetActive(false);
 		string[] sit = { "OnOne", "OnTwo", "OnThree", "OnFour", "OnFive", "OnSix" };
@@ -87,6 +88,7 @@ public static class GameScene
 			t.name = "seat" + (i + 1);
 			PlayerSit seat = t.gameObject.AddComponent<PlayerSit>();
 			Fill(seat);
+			seat.userID = string.Empty;
 			Button(seat.emptySitView.gameObject, view, sit[i]);
 			Under(seat.userView, seat.playerName, seat.playerAmount, seat.playerImage, seat.dabooView, seat.mainUserTurnAnimationView,
 				seat.mainUserWinAnimation, seat.mainUserHiddenView, seat.userGiftContainer, seat.seeButton.transform);

@@ -338,11 +338,8 @@ public class ControlView : BaseView
 	{
 		HideView();
 
-		// A side show sends a move flagged for side show to the next player and a request, with
-		// this player's hand value, to the previous player.
-		MoveData shwoHand = new MoveData(Singleton<GameManager>.Instance.iam.id, Singleton<GameManager>.Instance.GetPlayerIdBasedOnPosition(Singleton<GameManager>.Instance.GetNextTurnUserPos(Singleton<GameManager>.Instance.iam.playerPosition), false), Singleton<GameManager>.Instance.currentChaalAmount, false, false, false, false, false, true);
-		Singleton<NetworkMessageManager>.Instance.SendGameMoveData(shwoHand);
-
+		// A side show sends a request, with this player's hand value and stake, to the previous
+		// player; the answer makes this player pack or chaal 0, which passes the turn on.
 
 		string prevPId = Singleton<GameManager>.Instance.GetPlayerIdBasedOnPosition(Singleton<GameManager>.Instance.GetPrevTurnUserPos(Singleton<GameManager>.Instance.iam.playerPosition), false);
 

@@ -948,7 +948,9 @@ public class GameManager : Singleton<GameManager>
         UIManager1.Instance.gameview.RemoveTurnAnimationToSeat(joinedPlayers[turnPlayer].playerLocalPosition);
         UIManager1.Instance.gameview.AddTurnAnimationToSeat(joinedPlayers[nextTurnPlayer].playerLocalPosition);
 
-        if (nextTurnPlayer.Equals(iam.id))
+        if (nextTurnPlayer.Equals(iam.id) && !iam.isPlaying)
+            NetworkMessageManager.Instance.SendGameMoveData(new MoveData(iam.id, string.Empty, 0, false, false, false, false, true));
+        else if (nextTurnPlayer.Equals(iam.id))
         {
             UIManager1.Instance.controlView.isPreviousUserBlind = isBlindState;
 
@@ -979,7 +981,7 @@ public class GameManager : Singleton<GameManager>
 
         UIManager1.Instance.gameview.StopTimer();
         UIManager1.Instance.gameview.StartTimer(joinedPlayers[nextTurnPlayer].id);
-        currentUserTurnPos = GetNextTurnUserPos(currentUserTurnPos);
+        currentUserTurnPos = GetPlayerPositionBasedOnId(nextTurnPlayer);
     }
 
     public void AquireFirstTurnFromServer(string userId)
@@ -1014,7 +1016,9 @@ public class GameManager : Singleton<GameManager>
             UIManager1.Instance.gameview.RemoveTurnAnimationToSeat(joinedPlayers[turnPlayer].playerLocalPosition);
         }
         UIManager1.Instance.gameview.AddTurnAnimationToSeat(joinedPlayers[nextTurnPlayer].playerLocalPosition);
-        if (nextTurnPlayer.Equals(iam.id))
+        if (nextTurnPlayer.Equals(iam.id) && !iam.isPlaying)
+            NetworkMessageManager.Instance.SendGameMoveData(new MoveData(iam.id, string.Empty, 0, false, false, false, false, true));
+        else if (nextTurnPlayer.Equals(iam.id))
         {
             if (GetPlayingUserCount() == 2)
             {
@@ -1030,7 +1034,7 @@ public class GameManager : Singleton<GameManager>
 
         UIManager1.Instance.gameview.StopTimer();
         UIManager1.Instance.gameview.StartTimer(joinedPlayers[nextTurnPlayer].id);
-        currentUserTurnPos = GetNextTurnUserPos(currentUserTurnPos);
+        currentUserTurnPos = GetPlayerPositionBasedOnId(nextTurnPlayer);
     }
 
     private void CheckForWinner()
@@ -1133,7 +1137,7 @@ public class GameManager : Singleton<GameManager>
             UIManager1.Instance.gameview.StopTimer();
             if (moveData.playerId.Equals(iam.id))
             {
-                GameResultData gameResultData = new GameResultData(moveData.nextPlayerId, string.Empty);
+                GameResultData gameResultData = new GameResultData(GetPlayerIdBasedOnPosition(GetNextTurnUserPos(iam.playerPosition)), string.Empty);
                 NetworkMessageManager.Instance.SendGameResultData(gameResultData);
             }
             UpdateJoinedPlayerIsPlaying(false, moveData.playerId);
@@ -1386,7 +1390,7 @@ public class GameManager : Singleton<GameManager>
                     UIManager1.Instance.gameview.StopTimer();
                     if (moveData.playerId.Equals(iam.id))
                     {
-                        GameResultData gameResultData = new GameResultData(moveData.nextPlayerId, string.Empty);
+                        GameResultData gameResultData = new GameResultData(GetPlayerIdBasedOnPosition(GetNextTurnUserPos(iam.playerPosition)), string.Empty);
                         NetworkMessageManager.Instance.SendGameResultData(gameResultData);
                     }
                     UpdateJoinedPlayerIsPlaying(false, moveData.playerId);

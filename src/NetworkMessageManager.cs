@@ -269,9 +269,9 @@ public class NetworkMessageManager : Singleton<NetworkMessageManager>
                 Debug.Log("Side Show Request Received From "+chatEvent.getSender()+" For : "+sideShowRequestData.requestUserId);
                 break;
 		case "17":
-			if(GameManager.Instance.isIamJoinedInRoom == false)
+			if(GameManager.Instance.iam.isPlaying == false)
 			{
-				TableInfo.Instance.GameAmount = float.Parse(jsonObject [1]);
+				TableInfo.Instance.IncrementGameAmount(float.Parse(jsonObject [1]) - TableInfo.Instance.GameAmount);
 			}
 			break;
 
