@@ -88,7 +88,6 @@ public static class GameScene
 			t.name = "seat" + (i + 1);
 			PlayerSit seat = t.gameObject.AddComponent<PlayerSit>();
 			Fill(seat);
-			seat.userID = string.Empty;
 			Button(seat.emptySitView.gameObject, view, sit[i]);
 			Under(seat.userView, seat.playerName, seat.playerAmount, seat.playerImage, seat.dabooView, seat.mainUserTurnAnimationView,
 				seat.mainUserWinAnimation, seat.mainUserHiddenView, seat.userGiftContainer, seat.seeButton.transform);

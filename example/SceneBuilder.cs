@@ -49,7 +49,7 @@ public static class SceneBuilder
 	/// Gives every empty serialized reference of a game script (and a scroll area's layout container)
 	/// an object of its own, a child named after the field: views start hidden, the rest shown. A
 	/// reference to the exact type of a script above it points at that script; a script's animation
-	/// is on its own object.
+	/// is on its own object. A string is saved empty, never null.
 	/// </summary>
 	public static void Fill(Component c)
 	{
@@ -60,6 +60,7 @@ public static class SceneBuilder
 			if (f.IsInitOnly || f.IsLiteral) continue;
 			object value = f.GetValue(c);
 			Type t = f.FieldType;
+			if (t == typeof(string) && value == null) f.SetValue(c, string.Empty);
 			if (t.IsArray && (value == null || ((Array)value).Length == 0) && Fillable(t.GetElementType()))
 			{
 				int n = Sizes.TryGetValue(f.Name, out int size) ? size : 1;
