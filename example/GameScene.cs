@@ -42,7 +42,7 @@ public static class GameScene
 		ui.initialView.gameObject.SetActive(true);
 		ui.popupsView.gameObject.SetActive(true);
 		ui.friendRequestView.gameObject.SetActive(true);
-		Main(ui.mainView);
+		RoomList(ui.mainView);
 		Table(ui, table, suffler);
 		Controls(ui.controlView);
 		Chat(ui.chatView);
@@ -61,7 +61,7 @@ public static class GameScene
 	}
 
 	/// <summary>The room list: rooms are laid out in the scroll area under roomListParent.</summary>
-	static void Main(MainView main)
+	static void RoomList(MainView main)
 	{
 		main.roomScrollArea.transform.parent = main.roomListParent;
 		main.roomItem.transform.parent = null;
