@@ -8,7 +8,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Newtonsoft.Json;
+using com.shephertz.app42.gaming.multiplayer.client.message;
+using com.shephertz.app42.gaming.multiplayer.client.transformer;
 
 public static class AppWarpServer
 {
@@ -29,22 +30,9 @@ public static class AppWarpServer
     }
 }
 
-/// <summary>The wire message, field for field as the client's WarpMessage.</summary>
-class AppWarpMessage
-{
-    public string op;
-    public byte result;
-    public string user, room, text, next;
-    public string[] users, rooms, remove;
-    public Dictionary<string, string> props;
-    public int max;
-    public bool turn;
-}
-
 class AppWarpHub
 {
     const byte Success = 0, AuthError = 1, NotFound = 2, BadRequest = 4;
-    static readonly JsonSerializerSettings settings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore };
 
     class Session
     {
@@ -78,7 +66,7 @@ class AppWarpHub
             bool open = true;
             while (open && (line = reader.ReadLine()) != null)
             {
-                AppWarpMessage m = JsonConvert.DeserializeObject<AppWarpMessage>(line);
+                WarpMessage m = WarpMessageCodec.Decode(line);
                 lock (this) open = Handle(s, m);
             }
         }
@@ -94,15 +82,15 @@ class AppWarpHub
         catch (ObjectDisposedException) { }
     }
 
-    static void Reply(Session s, AppWarpMessage m, byte result)
+    static void Reply(Session s, WarpMessage m, byte result)
     {
         m.result = result;
-        Send(s, JsonConvert.SerializeObject(m, settings));
+        Send(s, WarpMessageCodec.Encode(m));
     }
 
-    static void Notify(IEnumerable<Session> to, AppWarpMessage m)
+    static void Notify(IEnumerable<Session> to, WarpMessage m)
     {
-        string line = JsonConvert.SerializeObject(m, settings);
+        string line = WarpMessageCodec.Encode(m);
         foreach (Session s in to.ToList()) Send(s, line);
     }
 
@@ -117,7 +105,7 @@ class AppWarpHub
         int i = room.joined.IndexOf(user);
         room.joined.RemoveAt(i);
         if (i <= room.turn) room.turn--;
-        Notify(room.subscribers, new AppWarpMessage { op = "onUserLeftRoom", room = room.id, user = user });
+        Notify(room.subscribers, new WarpMessage { op = "onUserLeftRoom", room = room.id, user = user });
     }
 
     /// <summary>A disconnect or a dropped connection: the user's subscriptions end, he leaves every room he is in and goes offline.</summary>
@@ -132,7 +120,7 @@ class AppWarpHub
     }
 
     /// <summary>Does one request and answers it; false once the user has disconnected.</summary>
-    bool Handle(Session s, AppWarpMessage m)
+    bool Handle(Session s, WarpMessage m)
     {
         if (m.op == "connect")
         {
@@ -163,7 +151,7 @@ class AppWarpHub
             case "joinLobby":
                 m.room = "lobby";
                 Reply(s, m, Success);
-                Notify(lobby, new AppWarpMessage { op = "onUserJoinedLobby", room = "lobby", user = s.name });
+                Notify(lobby, new WarpMessage { op = "onUserJoinedLobby", room = "lobby", user = s.name });
                 break;
             case "matchRooms":
                 m.rooms = rooms.Where(r => m.props.All(p => r.props.GetValueOrDefault(p.Key) == p.Value)).Select(r => r.id).ToArray();
@@ -175,13 +163,13 @@ class AppWarpHub
                 rooms.Add(room);
                 m.room = room.id;
                 Reply(s, m, Success);
-                Notify(lobby, new AppWarpMessage { op = "onRoomCreated", room = room.id });
+                Notify(lobby, new WarpMessage { op = "onRoomCreated", room = room.id });
                 break;
             case "deleteRoom":
                 if (room == null) { Reply(s, m, NotFound); break; }
                 rooms.Remove(room);
                 Reply(s, m, Success);
-                Notify(lobby, new AppWarpMessage { op = "onRoomDestroyed", room = room.id });
+                Notify(lobby, new WarpMessage { op = "onRoomDestroyed", room = room.id });
                 break;
             case "joinRoom":
                 if (room == null) Reply(s, m, NotFound);
@@ -191,7 +179,7 @@ class AppWarpHub
                 {
                     room.joined.Add(s.name);
                     Reply(s, m, Success);
-                    Notify(room.subscribers, new AppWarpMessage { op = "onUserJoinedRoom", room = room.id, user = s.name });
+                    Notify(room.subscribers, new WarpMessage { op = "onUserJoinedRoom", room = room.id, user = s.name });
                 }
                 break;
             case "leaveRoom":
@@ -219,7 +207,7 @@ class AppWarpHub
                 m.props = room.props;
                 Reply(s, m, Success);
                 if (m.op == "updateRoomProps")
-                    Notify(room.subscribers, new AppWarpMessage { op = "onRoomProperties", room = room.id, user = s.name, props = changed });
+                    Notify(room.subscribers, new WarpMessage { op = "onRoomProperties", room = room.id, user = s.name, props = changed });
                 break;
             case "setUserData":
                 if (target == null) { Reply(s, m, NotFound); break; }
@@ -237,7 +225,7 @@ class AppWarpHub
             case "privateChat":
                 if (target == null) { Reply(s, m, NotFound); break; }
                 Reply(s, m, Success);
-                Send(target, JsonConvert.SerializeObject(new AppWarpMessage { op = "onPrivateChat", user = s.name, text = m.text }, settings));
+                Send(target, WarpMessageCodec.Encode(new WarpMessage { op = "onPrivateChat", user = s.name, text = m.text }));
                 break;
             default:
                 RoomRequest(s, m, Current(s));
@@ -247,11 +235,11 @@ class AppWarpHub
     }
 
     /// <summary>Chat, update peers and the turn game, in the user's joined room.</summary>
-    void RoomRequest(Session s, AppWarpMessage m, Room room)
+    void RoomRequest(Session s, WarpMessage m, Room room)
     {
         bool turnRequest = m.op == "startGame" || m.op == "stopGame" || m.op == "move";
         if (room == null || (turnRequest && !room.isTurn) || (m.op == "move" && !room.started)) { Reply(s, m, BadRequest); return; }
-        AppWarpMessage note = new AppWarpMessage { room = room.id, user = s.name, text = m.text };
+        WarpMessage note = new WarpMessage { room = room.id, user = s.name, text = m.text };
         IEnumerable<Session> to = room.subscribers;
         switch (m.op)
         {
