@@ -203,4 +203,23 @@ public class RoundJobTests
 			}
 		}
 	}
+
+	[Fact]
+	public void APotThatReachesTheTableLimitEndsTheRoundWithAShowOfTheHands()
+	{
+		Client[] two = Seated.TwoAtTable();
+		using (Client asha = two[0])
+		using (Client vikram = two[1])
+		{
+			// The stakes that take Silver's pot to its limit (boot 100 x 1024), added as a seat's chaal adds them.
+			asha.Do(MyTurn, "call TableInfo IncrementGameAmount 102200");
+			Assert.True(asha.Prints("found: [mainUserTurnAnimationView]", 60), asha.Output);
+			vikram.Do("waitfor 20 Has Won The Round");
+			Assert.True(vikram.Prints("found: Has Won The Round", 30), vikram.Output);
+			string screen = vikram.Screen();
+			Assert.Contains("Hand Asha:", screen);
+			Assert.Contains("Hand Vikram:", screen);
+			Assert.DoesNotContain("[timer]", screen);
+		}
+	}
 }
