@@ -53,6 +53,7 @@ public static class GameScene
 		SignIn(ui.signInRegistrationView);
 		Requests(ui.friendRequestView);
 		ui.userInfoView.chatText.transform.parent = ui.userInfoView.chatView.transform;
+		ui.userInfoView.chipsAmount.text = "10";
 		ui.giftClone.SetActive(false);
 		Object("gift", ui.giftClone.transform).AddComponent<SpriteRenderer>();
 
