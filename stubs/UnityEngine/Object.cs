@@ -65,22 +65,21 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
-            GameObject copy = Cloner.Clone(source, null);
-            copy.name = source.name + "(Clone)";
-            Engine.Register(copy);
-            if (original is Component)
-                return copy.GetComponent(original.GetType());
-            return copy;
+            return Instantiate(original, null);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
+            return Instantiate(original, t => { t.position = position; t.rotation = rotation; });
+        }
+
+        /// <summary>The copy is placed before it joins the scene, so it wakes where it stands.</summary>
+        static Object Instantiate(Object original, Action<Transform> place)
+        {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
-            GameObject copy = Cloner.Clone(source, null);
+            GameObject copy = Cloner.Clone(source);
             copy.name = source.name + "(Clone)";
-            copy.transform.position = position;
-            copy.transform.rotation = rotation;
+            if (place != null) place(copy.transform);
             Engine.Register(copy);
             if (original is Component)
                 return copy.GetComponent(original.GetType());
@@ -364,7 +363,7 @@ namespace UnityEngine
     /// <summary>Deep copies of GameObjects for Instantiate, references inside the copy pointing at the copies.</summary>
     static class Cloner
     {
-        internal static GameObject Clone(GameObject source, Transform parent)
+        internal static GameObject Clone(GameObject source)
         {
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             Engine.cloning++;
@@ -377,7 +376,6 @@ namespace UnityEngine
                 if (pair.Key is Component src && !(src is Transform))
                     src.CopyTo((Component)pair.Value, remap);
             }
-            if (parent != null) copy.transform.parent = parent;
             return copy;
         }
 
