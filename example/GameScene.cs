@@ -22,6 +22,7 @@ public static class GameScene
 	{
 		GameObject data = Add<DataManager>("DataManager").gameObject;
 		GameManager game = Add<GameManager>("GameManager");
+		game.isNewUIManager = true;
 		for (int i = 0; i < game.pictureSprites.Length; i++) game.pictureSprites[i].name = "avatar" + (i + 1);
 		game.tablePrefab.transform.parent = null;
 		GameObject appwarp = Add<appwarp>("appwarp").gameObject;
@@ -46,6 +47,7 @@ public static class GameScene
 		Table(ui, table, suffler);
 		Controls(ui.controlView);
 		Chat(ui.chatView);
+		Gifts(ui.giftView);
 		LeaderBoard(ui.leaderView);
 		LeaderBoard(ui.onlineUserView);
 		ui.onlineUserView.gameObject.AddComponent<InviteUser>();
@@ -80,6 +82,7 @@ public static class GameScene
 		suffler.roundTextMessage.transform.parent = suffler.roundTextView.transform;
 		suffler.dealerImage.transform.parent = view.transform;
 		suffler.dealerImage.sprite = suffler.girls[0];
+		Button(suffler.dealerImage.gameObject).OnClick += ui.dealerView.ShowView;
 		suffler.moneyPrefab.AddComponent<SpriteRenderer>().sprite = Sprite("chips");
 		suffler.moneyPrefab.SetActive(false);
 		string[] sit = { "OnOne", "OnTwo", "OnThree", "OnFour", "OnFive", "OnSix" };
@@ -90,6 +93,7 @@ public static class GameScene
 			PlayerSit seat = t.gameObject.AddComponent<PlayerSit>();
 			Fill(seat);
 			Button(seat.emptySitView.gameObject, view, sit[i]);
+			Button(seat.inviteFriendView.gameObject, view, "OnInviteFriend");
 			Under(seat.userView, seat.playerName, seat.playerAmount, seat.playerImage, seat.dabooView, seat.mainUserTurnAnimationView,
 				seat.mainUserWinAnimation, seat.mainUserHiddenView, seat.userGiftContainer, seat.seeButton.transform);
 			Under(seat.otherUserView, seat.otherPlayerName, seat.otherPlayerAmount, seat.otherPlayerImage, seat.otherDabooView, seat.userTurnAnimationView,
@@ -139,6 +143,28 @@ public static class GameScene
 		chat.item.SetActive(false);
 		History(chat.myHistory);
 		History(chat.otherHistory);
+	}
+
+	/// <summary>Each gift tab holds a button per sprite of its category: flag1..flag5 and so on, 50 chips a step.</summary>
+	static void Gifts(GiftView gifts)
+	{
+		var tabs = new (BaseView view, GiftType type, Sprite[] sprites)[] { (gifts.flagView, GiftType.FLAG, gifts.flagSprites),
+			(gifts.clothView, GiftType.CLOTH, gifts.clothSprites), (gifts.drinkView, GiftType.DRINK, gifts.drinkSprites),
+			(gifts.flowersView, GiftType.FLOWER, gifts.flowerSprites), (gifts.foodView, GiftType.FOOD, gifts.foodSprites),
+			(gifts.smileyView, GiftType.SMILEY, gifts.smileySprites) };
+		foreach (var tab in tabs)
+		{
+			for (int i = 0; i < tab.sprites.Length; i++)
+			{
+				GiftItem gift = Add<GiftItem>(tab.type.ToString().ToLower() + (i + 1), tab.view.transform);
+				gift.giftType = tab.type;
+				gift.giftPrice = 50 * (i + 1);
+				gift.giftName = gift.name;
+				gift.giftID = i;
+				gift.gameObject.AddComponent<SpriteRenderer>().sprite = tab.sprites[i];
+				Button(gift.gameObject, gift, "OnGiftClick");
+			}
+		}
 	}
 
 	/// <summary>A chat history row: a prefab with "Heading" and "Text".</summary>

@@ -67,8 +67,10 @@ public class Host
 		return true;
 	}
 
+	/// <summary>A key by its KeyCode name; a digit is the key a player presses for it (Alpha0..Alpha9).</summary>
 	static KeyCode Key(string name)
 	{
+		if (name.Length == 1 && char.IsDigit(name[0])) name = "Alpha" + name;
 		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 	}
 
@@ -92,39 +94,43 @@ public class Host
 
 	/// <summary>
 	/// An object by path: names separated by '/', each found anywhere below the one before it (the
-	/// first anywhere in the scene), e.g. "signInRegistrationView/textInput".
+	/// first anywhere in the scene), the shallowest on screen first, else the shallowest at all, e.g.
+	/// "signInRegistrationView/textInput"; "name#n" is the n-th on-screen object of that name.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
 		GameObject found = null;
-		foreach (string name in path.Split('/'))
+		foreach (string part in path.Split('/'))
 		{
-			GameObject next = null;
-			if (found == null)
-			{
-				foreach (GameObject root in Engine.Roots())
-				{
-					GameObject match = root.name == name ? root : Search(root.transform, name);
-					if (match != null && (next == null || !next.activeInHierarchy)) next = match;
-				}
-			}
-			else next = Search(found.transform, name);
-			found = next ?? throw new ArgumentException("no object " + path);
+			Match numbered = Regex.Match(part, "^(.*)#(\\d+)$");
+			string name = numbered.Success ? numbered.Groups[1].Value : part;
+			List<Transform> level = new List<Transform>();
+			if (found == null) foreach (GameObject root in Engine.Roots()) level.Add(root.transform);
+			else foreach (Transform child in found.transform) level.Add(child);
+			List<GameObject> matches = Search(level, name);
+			List<GameObject> shown = matches.FindAll(go => go.activeInHierarchy);
+			int n = numbered.Success ? int.Parse(numbered.Groups[2].Value) : 1;
+			found = n <= shown.Count ? shown[n - 1] : numbered.Success || matches.Count == 0 ? null : matches[0];
+			if (found == null) throw new ArgumentException("no object " + path);
 		}
 		return found;
 	}
 
-	/// <summary>The first object of that name on screen, else the first at all.</summary>
-	static GameObject Search(Transform t, string name)
+	/// <summary>The objects of that name from these down, level by level (the shallowest first).</summary>
+	static List<GameObject> Search(List<Transform> level, string name)
 	{
-		GameObject any = null;
-		foreach (Transform child in t)
+		List<GameObject> matches = new List<GameObject>();
+		while (level.Count > 0)
 		{
-			GameObject found = child.name == name ? child.gameObject : Search(child, name);
-			if (found != null && found.activeInHierarchy) return found;
-			any = any ?? found;
+			List<Transform> next = new List<Transform>();
+			foreach (Transform t in level)
+			{
+				if (t.name == name) matches.Add(t.gameObject);
+				foreach (Transform child in t) next.Add(child);
+			}
+			level = next;
 		}
-		return any;
+		return matches;
 	}
 
 	/// <summary>
@@ -142,7 +148,7 @@ public class Host
 		else throw new InvalidOperationException(go.name + " is not a button");
 	}
 
-	/// <summary>Calls a method with arguments, as a script of the scene (a gift's button) does.</summary>
+	/// <summary>Calls a method with arguments, as a script of the scene does.</summary>
 	static void Call(GameObject go, string method, string[] args)
 	{
 		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())

@@ -133,6 +133,12 @@ public class AppWarpJobTests : InProcess
 				asha.Do("click gameview OnChatWindow");
 				Assert.Contains("Heading: Asha\n  Text: Hi All\n  Heading: Vikram\n  Text: Hello table\n", asha.Screen);
 				Assert.Equal(new[] { "me Asha", "other Vikram" }, UIManager1.Instance.chatView.chatHistory.Select(h => h.state + " " + h.sender));
+				// With bubbles on screen the chat window still takes a typed message, and the third template.
+				asha.Do("type chatView/inputText Good luck", "click chatView OnPublicChat", "click gameview OnChatWindow",
+					"click chatView/item(Clone)#3 OnTemplate", "click chatView OnPublicChat");
+				vikram.Do("waitfor 10 chatMessage: JackPotTeenPati Is Good Game", "click gameview OnChatWindow");
+				Assert.True(vikram.Prints("found: chatMessage: JackPotTeenPati Is Good Game"), vikram.Output);
+				Assert.Contains("Heading: Asha\n  Text: Good luck\n  Heading: Asha\n  Text: JackPotTeenPati Is Good Game\n", vikram.Screen());
 			}
 		}
 		finally { asha.Do("quit"); }
@@ -146,13 +152,13 @@ public class AppWarpJobTests : InProcess
 		using (Client vikram = two[1])
 		{
 			long chips = long.Parse(Regex.Match(asha.Screen(), @"playerAmount: Rs\.(\d+)").Groups[1].Value);
-			asha.Do("click seat3 OnGift", "click giftView OnFlag", "call giftView OnGiftClick FLAG 50 India 0", "click giftView OnGiftContentPurchase");
+			asha.Do("click seat3 OnGift", "click giftView OnFlag", "click flagView/flag1", "click giftView OnGiftContentPurchase");
 			Assert.Contains("gift (flagSprites0)", Seat(asha, 3, s => s.Contains("gift (")));
 			Assert.DoesNotContain("gift (", Seat(asha, 1));
 			Assert.Contains("playerAmount: RS. " + (chips - 50), Seat(asha, 1));
 			Assert.Contains("gift (flagSprites0)", Seat(vikram, 1, s => s.Contains("gift (")));
-			asha.Do("click seat1 OnGift", "click giftView OnSmiley", "call giftView OnGiftClick SMILEY 40 Smile 2", "click giftView OnGiftContentPurchaseForAll");
-			Assert.Contains("playerAmount: RS. " + (chips - 50 - 2 * 40), Seat(asha, 1, s => s.Contains("gift (")));
+			asha.Do("click seat1 OnGift", "click giftView OnSmiley", "click smileyView/smiley3", "click giftView OnGiftContentPurchaseForAll");
+			Assert.Contains("playerAmount: RS. " + (chips - 50 - 2 * 150), Seat(asha, 1, s => s.Contains("gift (")));
 			Assert.Contains("gift (smileySprites2)", Seat(asha, 3, s => s.Contains("smiley")));
 			foreach (int seat in new[] { 1, 5 }) Assert.Contains("gift (smileySprites2)", Seat(vikram, seat, s => s.Contains("smiley")));
 		}
@@ -182,8 +188,9 @@ public class AppWarpJobTests : InProcess
 		using (Client asha = two[0])
 		using (Client vikram = two[1])
 		{
-			vikram.Do("key Escape", "waitfor 5 [inGamePauseView]", "click inGamePauseView OnStandUp", "waitfor 5 [emptySitView]");
-			Assert.True(vikram.Prints("found: [inGamePauseView]") && vikram.Prints("found: [emptySitView]"), vikram.Output);
+			vikram.Do("key Escape", "waitfor 5 [inGamePauseView]", "wait 0.5", "click inGamePauseView OnClose", "key Escape", "waitfor 5 [inGamePauseView]",
+				"click inGamePauseView OnStandUp", "waitfor 5 [emptySitView]");
+			Assert.True(vikram.Prints("found: [inGamePauseView]") && vikram.Prints("found: [inGamePauseView]") && vikram.Prints("found: [emptySitView]"), vikram.Output);
 			Assert.DoesNotContain("playerName: Vikram", vikram.Screen());
 			Assert.Contains("[noUserView]", Seat(asha, 3, s => !s.Contains("Vikram")));
 			asha.Do("key Escape", "waitfor 5 [inGamePauseView]", "click inGamePauseView OnBackToLobby", "waitfor 5 [mainView]");
@@ -242,7 +249,7 @@ public class AppWarpJobTests : InProcess
 		{
 			ZoneRequestDelegate.onGetAllUserDone += users;
 			Console.SetOut(log);
-			game.Do("key Alpha9", "key G", "key R", "key T", "wait 0.5", "key Alpha1", "wait 0.5", "key S", "wait 0.5", "key Alpha1", "wait 0.5", "key T", "wait 0.5");
+			game.Do("key 9", "key G", "key R", "key T", "wait 0.5", "key 1", "wait 0.5", "key S", "wait 0.5", "key 1", "wait 0.5", "key T", "wait 0.5");
 		}
 		finally
 		{

@@ -72,7 +72,7 @@ public class FacebookJobTests : InProcess
 	/// <summary>Asha invites Ravi from her table; on his client the request button shows the count, the row her boot; he accepts.</summary>
 	static void Invite(Client asha, Game ravi)
 	{
-		asha.Do("click gameview OnInviteFriend", "wait 0.2", "toggle onlineUserView/toggleButton on", "click onlineUserView OnInvite");
+		asha.Do("waitfor 5 [inviteFriendView]", "click seat2/inviteFriendView", "wait 0.2", "toggle onlineUserView/toggleButton on", "click onlineUserView OnInvite");
 		Assert.True(ravi.Shows("requestButtonText: 1 Request"));
 		ravi.Do("click friendRequestView/requestButton");
 		Assert.Contains("nameText: Asha Rao\n    bootAmountText: Boot 200", ravi.Screen);

@@ -182,13 +182,12 @@ public class RoundJobTests
 				Assert.True(vikram.Prints("found: otherPlayerName: Asha", 30), vikram.Output);
 				Assert.Contains("dealerImage (Priya)", vikram.Screen());
 
-				// No button of the game opens the dealer view: its ShowView is called as a scene button would.
-				asha.Do("call dealerView ShowView", "click dealerView OnFirstTip", "slide dealerView/sliderValue 0", "click dealerView OnTipSlider",
+				asha.Do("click dealerImage", "click dealerView OnFirstTip", "slide dealerView/sliderValue 0", "click dealerView OnTipSlider",
 					"click dealerView OnPlusTip", "click dealerView OnPlusTip", "click dealerView OnMinusTip", "click dealerView OnPlusTip");
 				Assert.Contains("tipText: 20", asha.Screen());
-				asha.Do("click dealerView OnSecondTip", "waitfor 10 Asha gave the dealer Rs. 20", "call dealerView ShowView", "waitfor 5 tipAmountText: 20");
+				asha.Do("click dealerView OnSecondTip", "waitfor 10 Asha gave the dealer Rs. 20", "click dealerImage", "waitfor 5 tipAmountText: 20");
 				Assert.True(asha.Prints("found: tipAmountText: 20", 10), asha.Output);
-				vikram.Do("waitfor 10 Asha gave the dealer Rs. 20", "call dealerView ShowView", "waitfor 5 tipAmountText: 20");
+				vikram.Do("waitfor 10 Asha gave the dealer Rs. 20", "click dealerImage", "waitfor 5 tipAmountText: 20");
 				Assert.True(vikram.Prints("found: tipAmountText: 20", 20), vikram.Output);
 				ServiceHas(dealer + 20, "dealers", "Ravi", "DealerMoney");
 				ServiceHas(chips - 20, "users", "asha", "TotalMoney");

@@ -107,7 +107,7 @@ public class WebServiceJobTests : InProcess
 		Game game = SignIn("asha", "asha123").Do("waitfor 10 roomNameText: Silver", "click roomItem(Clone) OnRoomSelect", "waitfor 10 playerName: Asha");
 		for (int i = 0; i < 100 && !GameManager.Instance.isIamJoinedInRoom; i++) game.Do("wait 0.05");
 		long before = (long)User("asha")["TotalMoney"];
-		game.Do("click seat1 OnGift", "click giftView OnFlag", "call giftView OnGiftClick FLAG 50 India 0", "click giftView OnGiftContentPurchase");
+		game.Do("click seat1 OnGift", "click giftView OnFlag", "click flagView/flag1", "click giftView OnGiftContentPurchase");
 		for (int i = 0; i < 100 && (long)User("asha")["TotalMoney"] == before; i++) game.Do("wait 0.05");
 		Assert.Equal(before - 50, (long)User("asha")["TotalMoney"]);
 		Assert.Contains("playerAmount: RS. " + (before - 50) + "\n", game.Screen);

@@ -130,12 +130,16 @@ namespace UnityEngine
                         Call(c, "Start");
                 }
             }
+            // Only what was active and enabled when the loop began gets this frame's Update, as in Unity.
+            List<Behaviour> updating = new List<Behaviour>();
             foreach (GameObject go in snapshot)
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                    if (c is Behaviour b && b.enabled && started.Contains(c) && go.activeInHierarchy) Call(c, "Update");
+                foreach (Component c in go.components)
+                    if (c is Behaviour b && b.enabled && started.Contains(c)) updating.Add(b);
             }
+            foreach (Behaviour b in updating)
+                if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, "Update");
             foreach (Coroutine c in running.ToArray())
             {
                 if (!c.done && Ready(c)) Step(c);
