@@ -7,7 +7,7 @@ public struct GameStateData
     bool _isStart;
     int _gameStartThreshold;
 
-    public GameStateData(bool isStart, int gameStartThreshold = 0)
+    public GameStateData(bool isStart, int gameStartThreshold = 0) : this()
     {
         messageState = GameMessageState.GameSateData;
         _isStart = isStart;
@@ -296,7 +296,7 @@ public struct ChipsSendData
     float _amount;
     string _sender, _receiver;
 
-    public ChipsSendData(string senderName, string receiver, float amount)
+    public ChipsSendData(string senderName, string receiver, float amount) : this()
     {
         messageState = GameMessageState.ChipsSendData;
         _amount = amount;
@@ -367,7 +367,7 @@ public struct GameResultData
     GameMessageState _messageState;
     string _winnerId;
     string _handStatus;
-    public GameResultData(string winnerId, string handStatus)
+    public GameResultData(string winnerId, string handStatus) : this()
     {
         _winnerId = winnerId;
         _messageState = GameMessageState.ResultData;
@@ -399,7 +399,7 @@ public struct GameDabboData
     private string _dabboUserId;
     private bool _canIStartGame;
 
-    public GameDabboData(string dabboUserId, bool canIStartGame = true)
+    public GameDabboData(string dabboUserId, bool canIStartGame = true) : this()
     {
         messageState = GameMessageState.DabboData;
         dabbboUserId = dabboUserId;
@@ -449,7 +449,7 @@ public struct UserStateData
     float _tokenHave, _tokenSpent;
     int _handsPlayed, _handsWon;
 
-    public UserStateData(float amountHave, float tokenSpent, int handsWon, int hansPlayed)
+    public UserStateData(float amountHave, float tokenSpent, int handsWon, int hansPlayed) : this()
     {
         messageState = GameMessageState.UserStateData;
         _tokenSpent = tokenSpent;
@@ -581,7 +581,7 @@ public struct FriendRequestData
     int _bootAmount;
     string _photoLink;
 
-    public FriendRequestData(string id, string name, string senderName, string roomId, int bootAmount, string photoLink)
+    public FriendRequestData(string id, string name, string senderName, string roomId, int bootAmount, string photoLink) : this()
     {
         _messageState = GamePrivateMessageState.FriendRequest;
         _id = id;

@@ -24,7 +24,7 @@ public struct PlayerStructure
 
     int _handsWon, _handsPlayed;
 
-    public PlayerStructure(string id, string userName, int playerPos, int playerLocalPos, float amountHave, bool isPlayingAsGuest,string profilePicture, string roomId="")
+    public PlayerStructure(string id, string userName, int playerPos, int playerLocalPos, float amountHave, bool isPlayingAsGuest,string profilePicture, string roomId="") : this()
     {
         this.id = id;
         this.name = userName;

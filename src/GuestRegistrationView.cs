@@ -145,7 +145,7 @@ public class GuestRegistrationView : BaseView {
 				
 				GameManager.Instance.isLoginWithFB = false;
 				DataManager.instance.ProfileName = data1["Name"].ToString();
-				DataManager.instance.ProfilePictureID =1;
+				DataManager.instance.ProfilePictureID =pictureID;
 		
 				GameManager.Instance.SetIdAndUserName(DataManager.instance.ProfileName, DataManager.instance.ProfileName, DataManager.instance.UserTokens, true, pictureID.ToString());
 				GameManager.Instance.SetMyAmount(DataManager.instance.UserTokens);

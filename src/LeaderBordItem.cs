@@ -92,7 +92,8 @@ public class LeaderBordItem : MonoBehaviour {
 		yield return www;
 		
 		Sprite sprite = new Sprite();
-		sprite = Sprite.Create(www.texture, new Rect(0, 0, 170, 170), new Vector2(0.5f, 0.5f), 23.0f);
+		if (www.error == null)
+			sprite = Sprite.Create(www.texture, new Rect(0, 0, 170, 170), new Vector2(0.5f, 0.5f), 23.0f);
 		UIManager1.Instance.leaderView.userImages.Add(userFBID, sprite);
 		userSprite.sprite = sprite;
 		userSprite.gameObject.SetActive(true);

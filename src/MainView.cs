@@ -144,11 +144,13 @@ public class MainView : BaseView {
 
 	public void DisplayRooms(){
 
-		// Items from an earlier call are destroyed before respawning, because this runs on every
-		// OnEnable.
+		// Items from an earlier call are taken out of the scroll area and destroyed before
+		// respawning, because this runs on every OnEnable.
 		foreach(GameObject g in objs){
+			roomScrollArea.ContentLayoutContainer.RemoveLayout (g.GetComponent<tk2dUILayout>());
 			GameObject.Destroy (g);
 		}	
+		objs.Clear ();
 
 		int counter = 0;
  
@@ -192,8 +194,10 @@ public class MainView : BaseView {
 		yield return www;
 		Sprite sprite = new Sprite ();
 		// Cuts a 170 by 170 region from the downloaded texture, centred pivot, 23 pixels per unit.
-		sprite = Sprite.Create(www.texture,new Rect (0,0,170,170),new Vector2 (0.5f,0.5f),23); 
+		if (www.error == null)
+			sprite = Sprite.Create(www.texture,new Rect (0,0,170,170),new Vector2 (0.5f,0.5f),23); 
 		userImgSpriteRenderer.sprite = sprite;
+		www.Dispose ();
 		UIManager1.Instance.popupInfoView.HideView ();			
 	}  
 	 

@@ -22,6 +22,7 @@ public class Message : BaseView {
 	}
 
 	public void ShowView(string heading,string message){
+		StopAllCoroutines ();
 		thisAnimation.Stop ();
 		// Plays the popup animation forward from its first frame.
 		thisAnimation [Literals.PROGRESS_POPUP].speed = 1;

@@ -27,6 +27,7 @@ public class MessagePopup : BaseView {
 	}
 
 	public void ShowView(string message){
+		StopAllCoroutines ();
 		isVisible = true;
 		thisAnimation.Stop ();
 		thisAnimation [Literals.PROGRESS_POPUP].speed = 1;

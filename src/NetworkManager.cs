@@ -261,8 +261,8 @@ public class NetworkManager : MonoBehaviour
 	
 	private void CacheComponents ()
 	{
-		connectionPanelGameObject = connectionPanel.gameObject;
-		loadingPanelGameObject = lodingPanel.gameObject;
+		connectionPanelGameObject = connectionPanel;
+		loadingPanelGameObject = lodingPanel;
 	}
 
     private void LoadGameScene(string sceneName){
@@ -275,7 +275,7 @@ public class NetworkManager : MonoBehaviour
             string roomName = myRoomType + "_" + (PhotonNetwork.GetRoomList().Length + 1);
             string[] roomPropsInLobby = { "type" };
             Hashtable customRoomProperties = new Hashtable() { { "type", myRoomType } };
-            PhotonNetwork.CreateRoom("JackpotTP_" + PhotonNetwork.countOfRooms, true, true, maxPlayerPerRoom);
+            PhotonNetwork.CreateRoom("JackpotTP_" + System.Guid.NewGuid().ToString("N"), true, true, maxPlayerPerRoom);
             roomName = null;
             roomPropsInLobby = null;
             customRoomProperties = null;

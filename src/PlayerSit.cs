@@ -53,8 +53,13 @@ public class PlayerSit : BaseView
 	{
 		base.Start();
 		// Subscribed in Start rather than OnEnable, so the seat still hears the leave event while
-		// disabled, and this handler is never removed.
+		// disabled; the handler is removed when the seat is destroyed.
 		GameDelegate.onleaveTheTable += OnLeaveTheTable;
+	}
+
+	void OnDestroy()
+	{
+		GameDelegate.onleaveTheTable -= OnLeaveTheTable;
 	}
 
 	public override void OnEnable()

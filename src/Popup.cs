@@ -40,6 +40,7 @@ public class Popup : BaseView
     /// </summary>
     public void ShowView(string heading,string message)
     {
+        StopAllCoroutines();
         isVisible = true;
         thisAnimation.Stop();
         thisAnimation[Literals.PROGRESS_POPUP].speed = 1;

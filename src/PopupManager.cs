@@ -37,7 +37,7 @@ public class PopupManager : MonoBehaviour
 				UIManager1.Instance.popupsView.ShowMessagePopup(message, false);
 				yield return new WaitForSeconds(messageTime);
 				UIManager1.Instance.popupsView.HideMessagePopup();
-				// The popup closes with an animation; the next message waits for it, else the close would hide it.
+				// The popup closes with an animation; the next message waits for it to end.
 				MessagePopup popup = UIManager1.Instance.popupsView.messagePopup;
 				while (popup.isVisible && popup.gameObject.activeInHierarchy) yield return null;
 			}

@@ -37,11 +37,12 @@ public class PopupsView : BaseView
     public void ShowMessagePopup(string message, bool isAutoClose = true)
     {
         messagePopup.ShowView(message);
+        StopCoroutine("AutoCloseMessagePopup");
 
         if (isAutoClose)
         {
-            // Each call starts its own 3-second timer; an earlier timer can close a message that
-            // was shown later.
+            // Each call starts its own 3-second timer; a later message stops the earlier timer, so
+            // the timer closes only the message it was started for.
             StartCoroutine("AutoCloseMessagePopup");
         }
     }

@@ -13,6 +13,7 @@ public class RequestForAmountView : BaseView
 	{
 		progressBar.Value = 0;
 		requestedAmount = Mathf.RoundToInt(Mathf.Lerp(10, 50000, progressBar.Value));
+		requestAmountText.text = requestedAmount.ToString();
 	}
 
 	private void Update()

@@ -56,7 +56,7 @@ public class SignInRegistrationView : BaseView
 			string genderStr = (genderButtonGroup.SelectedIndex == 0) ? "male" : "female";
 			string dob = registerDD.Text + "." + registerMM.Text + "." + registerYYYY.Text;
 			
-			string registerStr = "user_name=" + userName + "&password=" + password + "&name=" + name + "&email=" + email + "&dob=" + dob + "&gender=" + genderStr + "&role=User";
+			string registerStr = "user_name=" + WWW.EscapeURL(userName) + "&password=" + WWW.EscapeURL(password) + "&name=" + WWW.EscapeURL(name) + "&email=" + WWW.EscapeURL(email) + "&dob=" + WWW.EscapeURL(dob) + "&gender=" + genderStr + "&role=User";
 
 			Singleton<WebService>.Instance.Register(registerStr, OnRegisterUser);
 			Singleton<UIManager1>.Instance.popupsView.ShowProgressPopup("Registering... ", "Please be patient");
@@ -122,7 +122,7 @@ public class SignInRegistrationView : BaseView
 				return false;
 			}
 		}
-		catch (FormatException)
+		catch (Exception e) when (e is FormatException || e is OverflowException)
 		{
 			// Set remote message view
 			Singleton<UIManager1>.Instance.messageView.ShowMessage("TeenPatti", "Invalid date");
@@ -146,7 +146,7 @@ public class SignInRegistrationView : BaseView
 				return false;
 			}
 		}
-		catch (FormatException)
+		catch (Exception e) when (e is FormatException || e is OverflowException)
 		{
 			// Set remote message view
 			Singleton<UIManager1>.Instance.messageView.ShowMessage("TeenPatti", "Invalid month");
@@ -170,7 +170,7 @@ public class SignInRegistrationView : BaseView
 				return false;
 			}
 		}
-		catch (FormatException)
+		catch (Exception e) when (e is FormatException || e is OverflowException)
 		{
 			// Set remote message view
 			Singleton<UIManager1>.Instance.messageView.ShowMessage("TeenPatti", "Invalid year");
@@ -251,7 +251,11 @@ public class SignInRegistrationView : BaseView
 		if (status == WebService.CallbackStatus.Success)
 		{
 			Debug.Log(response);
-			Singleton<UIManager1>.Instance.messageView.ShowMessage("TeenPatti", "New user registered successfully please active your acount to log in.");
+			Dictionary<string, object> json = MiniJSON.Json.Deserialize(response) as Dictionary<string, object>;
+			if ((bool)json["result"])
+				Singleton<UIManager1>.Instance.messageView.ShowMessage("TeenPatti", "New user registered successfully please active your acount to log in.");
+			else
+				Singleton<UIManager1>.Instance.messageView.ShowMessage("TeenPatti", json["msg"].ToString());
 		}
 	}
 	#endregion

@@ -271,6 +271,7 @@ public class UIManager1 : Singleton<UIManager1>
             // The creator subscribes rather than joins here. The screen switch waits for
             // OnSubscribeRoomSuccess, which checks amIRoomCreator.
             appwarp.GetInstance ().myCurrentRoomId = roomData.getId ();
+            totalJoinedUsers = 0;
             Singleton<GameManager>.Instance.amIRoomCreator = true;
             appwarp.GetInstance ().SubscribeRoom (roomData.getId ());
             popupsView.ShowProgressPopup (Literals.PLEASE_WAIT, Literals.JOINING_ROOM_MESSAGE);
@@ -297,6 +298,7 @@ public class UIManager1 : Singleton<UIManager1>
 
     public void OnSetCustomUserDataFail ()
     {
+        isJoinRequest = false;
     }
     
     public void OnJoinRoomSuccess (RoomData roomData)
@@ -371,6 +373,8 @@ public class UIManager1 : Singleton<UIManager1>
     
     public void OnGetLiveRoomInfoFail ()
     {
+        popupsView.HideProgressPopup ();
+        messageView.ShowMessage ("Error", "Error In Get Room Info");
     }
 
     void OnLeaveRoom (RoomEvent eventObj)
@@ -529,6 +533,7 @@ public class UIManager1 : Singleton<UIManager1>
     {
         WWW www = new WWW(profileLink);
         yield return www;
+        if (www.error != null) yield break;
         // The sprite uses a fixed 170x170 rect, so the downloaded texture must be at least that
         // size.
         Sprite sp = Sprite.Create(www.texture, new Rect(0,0,170,170),new Vector2(0.5f,0.5f),23f);

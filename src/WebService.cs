@@ -105,16 +105,19 @@ public class WebService : Singleton<WebService> {
 
     private IEnumerator CallWebService(string root)
     {
+        // Each request answers the callback it was started with, though another starts before it ends.
+        System.Action<CallbackStatus, string> callback = callbackAction;
         Debug.Log(url + root.Split('?')[0]);
         WWW web = new WWW(url + root);
         yield return web;
-        if (callbackAction != null)
+        if (callback != null)
         {
             if (web.error == null)
-                callbackAction(CallbackStatus.Success, web.text);
+                callback(CallbackStatus.Success, web.text);
             else
-                callbackAction(CallbackStatus.Error, web.error);
+                callback(CallbackStatus.Error, web.error);
         }
+        web.Dispose();
     }
 
 	#region ONLINE USERS

@@ -74,18 +74,18 @@ public class appwarp : MonoBehaviour
 		// request results and notifications never reach the listener.
 		WarpClient.GetInstance().Update();
 		
-		if (Input.GetKeyDown(KeyCode.Alpha1))
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Alpha1))
 		{
-			// Debug keys: 1 sends an empty move, S starts the game and T stops it.
+			// Debug keys, in development builds only: 1 sends an empty move, S starts the game and T stops it.
 			WarpClient.GetInstance().sendMove(string.Empty);
 		}
-		if (Input.GetKeyDown(KeyCode.S))
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.S))
 		{
 			Debug.Log("StarGame");
 			StartGame();
 		}
 		
-		if (Input.GetKeyDown(KeyCode.T))
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.T))
 		{
 			Debug.Log("StopGame");
 			StopGame();

@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +40,28 @@ public class PhotonJobTests : InProcess
 				string screen = c.Screen();
 				Assert.Contains("gui: NetworkPlayer at (0.0, 0.0, 0.0)", screen);
 				Assert.DoesNotContain("roomConnectButton", screen);
+			}
+		}
+	}
+
+	[Fact]
+	public void TheLobbyButtonCreatesARoomThoughTheRoomCountNamesOneStillThere()
+	{
+		// A full room named JackpotTP_1 is the only room listed (as when JackpotTP_0 has closed since).
+		Servers.Start();
+		string[] relay = Environment.GetEnvironmentVariable("TEENPATTI_PHOTON_SERVER").Split(':');
+		using (TcpClient holder = new TcpClient(relay[0], int.Parse(relay[1])))
+		{
+			StreamReader reader = new StreamReader(holder.GetStream());
+			StreamWriter writer = new StreamWriter(holder.GetStream()) { AutoFlush = true };
+			writer.WriteLine("{\"t\":\"hello\",\"name\":\"holder\"}");
+			writer.WriteLine("{\"t\":\"create\",\"name\":\"JackpotTP_1\",\"visible\":true,\"open\":true,\"max\":1}");
+			Assert.Contains("\"joined\"", reader.ReadLine() + reader.ReadLine());
+			using (Client client = new Client("photon"))
+			{
+				Assert.True(client.Prints("JoinsLobby"), client.Output);
+				client.Do("click roomConnectButton");
+				Assert.True(client.Prints("Room created"), client.Output);
 			}
 		}
 	}

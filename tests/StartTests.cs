@@ -55,6 +55,17 @@ public class StartTests : InProcess
 		Assert.Contains("messageLabel: " + message + "\n", game.Screen);
 	}
 
+	[Theory]
+	[InlineData("call messageView ShowMessage TeenPatti First", "click messageView/messagePopup OnClose", "call messageView ShowMessage TeenPatti Second", "messagePopup")]
+	[InlineData("call popupsView ShowProgressPopup Wait First", "call popupsView HideProgressPopup", "call popupsView ShowProgressPopup Wait Second", "progressPopup")]
+	[InlineData("call popupsView ShowMessagePopup First False", "call popupsView HideMessagePopup", "call popupsView ShowMessagePopup Second False", "messagePopup")]
+	public void APopupShownAgainWhileItClosesStaysWithItsNewText(string show, string close, string showAgain, string popup)
+	{
+		Game game = new Game().Do(show, close, showAgain, "wait 0.5");
+		Assert.Contains("[" + popup + "]\n", game.Screen);
+		Assert.Contains("messageLabel: Second\n", game.Screen);
+	}
+
 	[Fact]
 	public void PlayNowFadesTheMainViewIntoTheTable()
 	{

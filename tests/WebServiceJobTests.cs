@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -59,16 +60,35 @@ public class WebServiceJobTests : InProcess
 	}
 
 	[Fact]
-	public void ARegisteredUserIsStoredInactive()
+	public void ARegisteredUserIsStoredInactiveAndATakenNameIsRefused()
 	{
 		Game game = new Game().Do("click initialView OnPlayAsGuest", "click signInRegistrationView OnBackToRegister",
-			"type registerName Kiran", "type registerUserName kiran", "type registerEmail kiran@mail.com", "type registerPassword kiran123",
+			"type registerName Kiran", "type registerUserName kiran", "type registerEmail kiran@mail.com", "type registerPassword kiran+1&2=3",
 			"type registerDD 2", "type registerMM 3", "type registerYYYY 1990", "click signInRegistrationView OnWSRegister",
 			"waitfor 10 registered successfully");
 		Assert.Contains("messageLabel: New user registered successfully please active your acount to log in.", game.Screen);
 		JToken kiran = User("kiran");
-		Assert.Equal(new[] { "kiran123", "Kiran", "kiran@mail.com", "2.3.1990", "male", "User", "False" },
+		Assert.Equal(new[] { "kiran+1&2=3", "Kiran", "kiran@mail.com", "2.3.1990", "male", "User", "False" },
 			new[] { "password", "Name", "email", "dob", "gender", "role", "active" }.Select(k => (string)kiran[k]));
+
+		game.Do("click messageView/messagePopup OnClose", "wait 0.5", "click signInRegistrationView OnWSRegister", "waitfor 10 messageLabel: User");
+		Assert.Contains("messageLabel: User name already taken.\n", game.Screen);
+		Assert.Single(Data()["users"], u => (string)u["user_name"] == "kiran");
+	}
+
+	[Fact]
+	public void RequestsOnTheirWayTogetherEachAnswerTheirOwnCaller()
+	{
+		Game game = SignIn("asha", "asha123");
+		List<string> answers = new List<string>();
+		// A chip request, then a hand won counted before its answer comes.
+		WebService.Instance.RequestForUserMoney(GameManager.Instance.thisUserDBID, "10", (status, response) => answers.Add("request " + response));
+		WebService.Instance.UpdateUserHandWon(GameManager.Instance.thisUserDBID, (status, response) => answers.Add("hand won " + response));
+		for (int i = 0; i < 100 && answers.Count < 2; i++) game.Do("wait 0.05");
+		game.Do("wait 0.3");
+		Assert.Equal(2, answers.Count);
+		Assert.Contains("request {\"result\":true,\"msg\":\"Done.\"}", answers);
+		Assert.Single(answers, a => a.StartsWith("hand won {\"result\":true"));
 	}
 
 	[Fact]

@@ -84,6 +84,7 @@ namespace AssemblyCSharp
             Log("onJoinLobbyDone : " + eventObj.getResult());
             if (eventObj.getResult() == (byte)GameNetworkConnectionState.SUCCESS)
             {
+                this.state = 1;
                 LobbyRequestDelegate.RaiseOnJoinLobbyDone(state, eventObj.getInfo());
             }
             else
@@ -252,6 +253,7 @@ namespace AssemblyCSharp
             GameNetworkConnectionState state = (GameNetworkConnectionState)eventObj.getResult();
             if (state == GameNetworkConnectionState.SUCCESS)
             {
+                this.state = 1;
                 RoomRequestDelegate.RaiseOnJoinRoomSucess(eventObj.getData());
             }
             else

@@ -90,11 +90,13 @@ namespace UnityEngine
                 if (c is Behaviour b && b.enabled && !c.destroyed) Call(c, "OnEnable");
         }
 
-        /// <summary>Disables and destroys every object of the loaded scene.</summary>
+        /// <summary>Disables and destroys every object of the loaded scene (OnDisable, then OnDestroy).</summary>
         public static void Unload()
         {
             foreach (GameObject go in Roots())
                 if (go.activeInHierarchy) Deactivate(go);
+            foreach (GameObject go in live.ToArray())
+                foreach (Component c in go.components) if (awoken.Contains(c) && !c.destroyed) Call(c, "OnDestroy");
             foreach (GameObject go in live.ToArray()) { go.destroyed = true; go.live = false; foreach (Component c in go.components) c.destroyed = true; }
             live.Clear();
             foreach (Coroutine c in running) c.done = true;

@@ -28,6 +28,9 @@ namespace UnityEngine
 
     public static class Debug
     {
+        /// <summary>The scripts run as in Unity's editor, a development build.</summary>
+        public static bool isDebugBuild { get { return true; } }
+
         public static void Log(object message)
         {
             Console.WriteLine(message == null ? "Null" : message.ToString());

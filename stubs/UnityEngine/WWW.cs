@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(15) };
 
@@ -68,6 +68,12 @@ namespace UnityEngine
                 t.data = body;
                 return t;
             }
+        }
+
+        /// <summary>Lets go of the downloaded data.</summary>
+        public void Dispose()
+        {
+            body = new byte[0];
         }
 
         /// <summary>Form-style escaping: a space becomes '+'.</summary>

@@ -30,7 +30,7 @@ public sealed class Game
 
 	/// <summary>
 	/// A game in the test process starts as a new process would: the scripts' static events hold no
-	/// listener of an earlier game (a seat subscribes in Start and never unsubscribes).
+	/// listener of an earlier game.
 	/// </summary>
 	static void ForgetListeners()
 	{
