@@ -96,8 +96,7 @@ namespace UnityEngine
             foreach (GameObject go in Roots())
                 if (go.activeInHierarchy) Deactivate(go);
             foreach (GameObject go in live.ToArray())
-                foreach (Component c in go.components) if (awoken.Contains(c) && !c.destroyed) Call(c, "OnDestroy");
-            foreach (GameObject go in live.ToArray()) { go.destroyed = true; go.live = false; foreach (Component c in go.components) c.destroyed = true; }
+                if (!go.destroyed) DestroyTree(go);
             live.Clear();
             foreach (Coroutine c in running) c.done = true;
             running.Clear();
