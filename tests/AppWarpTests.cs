@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using com.shephertz.app42.gaming.multiplayer.client;
+using com.shephertz.app42.gaming.multiplayer.client.command;
 using com.shephertz.app42.gaming.multiplayer.client.events;
 using com.shephertz.app42.gaming.multiplayer.client.listener;
 using Xunit;
@@ -52,10 +53,7 @@ public class AppWarpTests
 
 	static string Server()
 	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
+		int port = Servers.FreePort();
 		AppWarpServer.Start(port);
 		return "127.0.0.1:" + port;
 	}
@@ -182,7 +180,7 @@ public class AppWarpTests
 		a.c.GetLiveUserInfo("B"); Until(a.r, "user B 0 {\"n\":1}");
 		b.c.Disconnect();
 		Until(a.r, "left B"); Until(b.r, "disconnect 0");
-		Assert.Equal(2, b.c.GetConnectionState());
+		Assert.Equal(WarpConnectionState.DISCONNECTED, b.c.GetConnectionState());
 		WarpClient.initialize("key", host);
 		Until(a.r, "left D");
 		a.c.GetOnlineUsers(); Until(a.r, "online A");
@@ -198,8 +196,8 @@ public class AppWarpTests
 		Thread.Sleep(300);
 		Assert.Empty(again.r.log);
 		Until(again.r, "connect 1");
-		Assert.Equal(2, again.c.GetConnectionState());
-		Assert.Equal(0, a.c.GetConnectionState());
+		Assert.Equal(WarpConnectionState.DISCONNECTED, again.c.GetConnectionState());
+		Assert.Equal(WarpConnectionState.CONNECTED, a.c.GetConnectionState());
 	}
 
 	[Fact]
@@ -216,7 +214,7 @@ public class AppWarpTests
 		}
 		fake.Stop();
 		Until(a.r, "disconnect 0");
-		Assert.Equal(2, a.c.GetConnectionState());
+		Assert.Equal(WarpConnectionState.DISCONNECTED, a.c.GetConnectionState());
 		a.c.RecoverConnection();
 		Until(a.r, "connect 5");
 	}

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Facebook sign-in refused, and the App42 storage behind the leaderboard (19) and sent chips (12); the jobs themselves are in FacebookJobTests.</summary>
+/// <summary>Facebook sign-in refused, and the App42 storage behind the leaderboard and the chips sent to a friend; the game played with Facebook is in FacebookPlayTests.</summary>
 public class FacebookTests
 {
 	static string storage;
@@ -26,12 +26,12 @@ public class FacebookTests
 	{
 		foreach (string field in new[] { "headingLabel", "messageLabel" })
 			view.GetType().GetField(field).SetValue(view, Add<tk2dTextMesh>(field, view.transform));
-		Animation clip = view.gameObject.AddComponent<Animation>();
-		clip.AddClip(new AnimationClip { length = 0.25f }, "Popup");
-		view.GetType().GetField("thisAnimation").SetValue(view, clip);
+		Animation animation = view.gameObject.AddComponent<Animation>();
+		animation.AddClip(new AnimationClip { length = 0.25f }, "Popup");
+		view.GetType().GetField("thisAnimation").SetValue(view, animation);
 	}
 
-	/// <summary>The views OnFacebookOperationSuccess reads; UIManager1 is disabled, so the AppWarp connect after the hand-on doesn't run.</summary>
+	/// <summary>The views OnFacebookOperationSuccess reads; UIManager1 is disabled, so the AppWarp connect that follows the sign-in doesn't run.</summary>
 	static UIManager1 Scene(string facebookFile)
 	{
 		System.Environment.SetEnvironmentVariable("TEENPATTI_FACEBOOK", facebookFile);

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// <summary>The Photon relay's room rules that the jobs' two clients don't reach, with raw peers speaking its protocol.</summary>
+/// <summary>The Photon relay's room rules that PhotonPlayTests' two clients don't reach, with raw peers speaking its protocol.</summary>
 public class PhotonTests
 {
 	sealed class Peer : IDisposable

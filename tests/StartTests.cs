@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>Jobs 1, 2, 3, 5 (the form's checks), 7 and 16, and the Escape key of each view, through the example's scene.</summary>
+/// <summary>The start, how to play, guest play, the registration form's checks, play now and the settings, and the Escape key of each view, through the example's scene.</summary>
 public class StartTests : InProcess
 {
 	static Game Guest(string prefs = null)
@@ -80,9 +80,9 @@ public class StartTests : InProcess
 	public void SettingsAreKeptAcrossRunsAndLogoutShowsTheInitialView()
 	{
 		string prefs = Game.TempFile("prefs");
-		Game game = Guest(prefs).Do("click mainView OnSetting", "toggle settingView/toggleButton off", "click settingView OnSoundToggle",
+		Guest(prefs).Do("click mainView OnSetting", "toggle settingView/toggleButton off", "click settingView OnSoundToggle",
 			"toggle settingView/vToggleButton off", "click settingView OnVibrateToggle");
-		game = Guest(prefs).Do("click mainView OnSetting");
+		Game game = Guest(prefs).Do("click mainView OnSetting");
 		Assert.Contains("toggleButton [off]", game.Screen);
 		Assert.Contains("vToggleButton [off]", game.Screen);
 		game.Do("click settingView OnLogout");

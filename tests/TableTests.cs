@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs of two clients at one table over the AppWarp stand-in.</summary>
+/// <summary>Two clients taking seats at one table over the AppWarp stand-in.</summary>
 public class TableTests
 {
 	[Fact]

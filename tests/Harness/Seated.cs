@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Clients signed in to the service's accounts, and two of them seated at one table (the scenario most jobs start from).</summary>
+/// <summary>Clients signed in to the service's accounts, and two of them seated at one table (where most of the table's tests start).</summary>
 public static class Seated
 {
 	/// <summary>A client in its own process, signed in to an account of the data file, on the main view with its rooms.</summary>

@@ -7,8 +7,8 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A round (job 9) and the dealer (job 13), played by clients signed in to the stand-in servers.</summary>
-public class RoundJobTests
+/// <summary>A round and the dealer, played by clients signed in to the stand-in servers.</summary>
+public class RoundPlayTests
 {
 	// The turn marker of the local seat; each move is clicked right after it shows (the turn lasts 20 s).
 	const string MyTurn = "waitfor 60 [mainUserTurnAnimationView]";

@@ -5,12 +5,12 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
-/// Jobs 18, 19, 21, 14, 20 and 12's chips, signed in with Facebook: Asha, Ravi and Meena are friends, each
-/// client has its own account file and all share one App42 storage file. One friend plays in a client
-/// process, the other in the test process (Game), where the request row can be clicked: the row is named
-/// by its sender ("Asha Rao"), and the example's paths can't hold a space.
+/// Facebook sign-in, the leaderboard, online friends, the private table, invitations and chips sent to a friend,
+/// signed in with Facebook: Asha, Ravi and Meena are friends, each client has its own account file and all
+/// share one App42 storage file. One friend plays in a client process, the other in the test process (Game),
+/// whose game state the test reads.
 /// </summary>
-public class FacebookJobTests : InProcess
+public class FacebookPlayTests : InProcess
 {
 	static readonly Dictionary<string, string> Names = new Dictionary<string, string> { { "a", "Asha Rao" }, { "r", "Ravi Kumar" }, { "m", "Meena Shah" }, { "k", "Kiran Das" } };
 	static readonly string[] PrivateTable = { "click mainView OnVIP", "slide privateTableView/progressBar 0.5", "click privateTableView OnSlide", "click privateTableView OnCreateTable" };
@@ -19,7 +19,7 @@ public class FacebookJobTests : InProcess
 	readonly string storage = Game.TempFile("app42");
 	readonly string picture = Game.TempFile("picture");
 
-	public FacebookJobTests()
+	public FacebookPlayTests()
 	{
 		File.WriteAllText(picture, "placeholder");
 		picture = new Uri(picture).AbsoluteUri;

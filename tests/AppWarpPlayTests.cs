@@ -5,10 +5,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using com.shephertz.app42.gaming.multiplayer.client;
+using com.shephertz.app42.gaming.multiplayer.client.command;
 using Xunit;
 
-/// <summary>The AppWarp jobs (3, 6, 10, 11, 12, 17, 22, 23, 24, 25) run through the example against the stand-in servers.</summary>
-public class AppWarpJobTests : InProcess
+/// <summary>Play over AppWarp through the example against the stand-in servers: a guest's lobby, joining a room, chat, gifts, player info, pause and stand-up, reconnecting, quitting, the debug keys and AppWarp's test client.</summary>
+public class AppWarpPlayTests : InProcess
 {
 	/// <summary>A WarpClient of the test's own that asks the AppWarp server what it holds.</summary>
 	class Probe
@@ -94,7 +95,7 @@ public class AppWarpJobTests : InProcess
 	[Fact]
 	public void AGuestIsConnectedPublishesHisDataAndJoinsTheLobby()
 	{
-		Probe probe = new Probe("probe3");
+		Probe probe = new Probe("lobbyProbe");
 		Assert.Equal("lobbySub 0", probe.Ask(c => c.SubscribeLobby(), "lobbySub"));
 		Game game = Guest("Kiran");
 		Assert.Equal("lobby Kiran", probe.Ask(null, "lobby", game));
@@ -205,7 +206,7 @@ public class AppWarpJobTests : InProcess
 	public void TheGameReconnectsWhenTheNetworkReturnsAndWhenTheConnectionDrops()
 	{
 		Game game = Guest("Nisha");
-		Func<bool> connected = () => WarpClient.GetInstance().GetConnectionState() == 0;
+		Func<bool> connected = () => WarpClient.GetInstance().GetConnectionState() == WarpConnectionState.CONNECTED;
 		Assert.True(Until(game, connected, 10));
 		game.Do("network off");
 		Assert.True(game.Shows("messageLabel: Waiting for connection..", 5));
@@ -220,7 +221,7 @@ public class AppWarpJobTests : InProcess
 	[Fact]
 	public void QuittingLeavesTheRoomAndTheLastOneOutDeletesItAndDisconnects()
 	{
-		Probe probe = new Probe("probe23");
+		Probe probe = new Probe("quitProbe");
 		Client[] two = Two();
 		using (Client asha = two[0])
 		using (Client vikram = two[1])

@@ -5,8 +5,8 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// <summary>Jobs 4, 5, 6 (up to AppWarp), 15 and the chips sent to the web service, through the example's scene.</summary>
-public class WebServiceJobTests : InProcess
+/// <summary>Account sign-in, registration, the rooms list and joining a room (up to AppWarp), chip requests and the chips sent to the web service, through the example's scene.</summary>
+public class WebServicePlayTests : InProcess
 {
 	static JObject Data()
 	{

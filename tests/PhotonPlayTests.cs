@@ -5,8 +5,8 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 26-28 (two clients started with the example's photon option) and 29 (the old views, the example's old option, in process).</summary>
-public class PhotonJobTests : InProcess
+/// <summary>Photon's lobby, table and network player (two clients started with the example's photon option) and the old views (the example's old option, in process).</summary>
+public class PhotonPlayTests : InProcess
 {
 	/// <summary>The first client's RoomList button creates the room (its random join fails), the second's joins it; both load the table level.</summary>
 	static Client[] TwoInRoom()
