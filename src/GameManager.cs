@@ -271,7 +271,7 @@ public class GameManager : Singleton<GameManager>
 
     private void Awake()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         if (PhotonNetwork.connected && PhotonNetwork.isMasterClient)
         {
@@ -351,15 +351,14 @@ public class GameManager : Singleton<GameManager>
     {
         profilePicture = System.Uri.EscapeUriString(profilePicture);
 
-        PlayerStructure structure = new PlayerStructure(id, userName, -1, 1, amount, isPlayingAsGuest,profilePicture,string.Empty);
-        iam = structure;
+        iam = new PlayerStructure(id, userName, -1, 1, amount, isPlayingAsGuest,profilePicture,string.Empty);
     }
 
     public void SetMyRoomId(string roomId)
     {
         PlayerStructure structure = iam;
         structure.roomId = roomId;
-        iam = structure; ;
+        iam = structure;
         if (joinedPlayers.ContainsKey(iam.id))
         {
             structure = joinedPlayers[iam.id];
@@ -758,15 +757,15 @@ public class GameManager : Singleton<GameManager>
 
     public bool CanUpdateDaboo(string userName)
     {
-        List<int> users = new List<int>();
+        List<int> localPositions = new List<int>();
 
         foreach (var item in joinedPlayers)
         {
-            users.Add(item.Value.playerLocalPosition);
+            localPositions.Add(item.Value.playerLocalPosition);
         }
 
-        users.Sort();
-        if (users[1] == joinedPlayers[userName].playerLocalPosition)
+        localPositions.Sort();
+        if (localPositions[1] == joinedPlayers[userName].playerLocalPosition)
         {
             return true;
         }
@@ -775,15 +774,15 @@ public class GameManager : Singleton<GameManager>
 
     public bool CanISetDaboo()
     {
-        List<int> users = new List<int>();
+        List<int> localPositions = new List<int>();
 
         foreach (var item in joinedPlayers)
         {
-            users.Add(item.Value.playerLocalPosition);
+            localPositions.Add(item.Value.playerLocalPosition);
         }
 
-        users.Sort();
-        if (users[users.Count - 1] == GetDabooPlayer().playerLocalPosition)
+        localPositions.Sort();
+        if (localPositions[localPositions.Count - 1] == GetDabooPlayer().playerLocalPosition)
         {
             return true;
         }
@@ -826,17 +825,17 @@ public class GameManager : Singleton<GameManager>
 
     public int GetPlayingUserCount()
     {
-        int num = 0;
+        int count = 0;
 
         foreach (var item in joinedPlayers)
         {
             if (item.Value.isPlaying)
             {
-                num++;
+                count++;
             }
         }
 
-        return num;
+        return count;
     }
 
     public bool GetIsPlaying(string userId)
@@ -910,9 +909,9 @@ public class GameManager : Singleton<GameManager>
 
         if (player.id.Equals(iam.id))
         {
-            PlayerStructure structure2 = iam;
-            structure2.isPlaying = isPlaying;
-            iam = structure2;
+            PlayerStructure me = iam;
+            me.isPlaying = isPlaying;
+            iam = me;
         }
 
         return structure;
@@ -1039,17 +1038,16 @@ public class GameManager : Singleton<GameManager>
 
     private void CheckForWinner()
     {
-        GameResultData gameResultData;
-        gameResultData = new GameResultData();
-        Dictionary<string, BiteValue> biteValueIndex = TableInfo.Instance.GetWinner();
-        if (biteValueIndex.Count > 1)
+        GameResultData gameResultData = new GameResultData();
+        Dictionary<string, BiteValue> winners = TableInfo.Instance.GetWinner();
+        if (winners.Count > 1)
         {
-            List<string> userKeys = new List<string>(biteValueIndex.Keys);
+            List<string> userKeys = new List<string>(winners.Keys);
             for (int i = 0; i < userKeys.Count; i++)
             {
                 if (!userKeys[i].Equals(iam.id))
                 {
-                    BiteValue bite = biteValueIndex[userKeys[i]];
+                    BiteValue bite = winners[userKeys[i]];
                     gameResultData = new GameResultData(userKeys[i], bite.biteName);
                     NetworkMessageManager.Instance.SendGameResultData(gameResultData);
                     break;
@@ -1058,8 +1056,8 @@ public class GameManager : Singleton<GameManager>
         }
         else
         {
-            List<string> userKeys = new List<string>(biteValueIndex.Keys);
-            BiteValue bite = biteValueIndex[userKeys[0]];
+            List<string> userKeys = new List<string>(winners.Keys);
+            BiteValue bite = winners[userKeys[0]];
             gameResultData = new GameResultData(userKeys[0], bite.biteName);
             NetworkMessageManager.Instance.SendGameResultData(gameResultData);
         }
@@ -1260,11 +1258,11 @@ public class GameManager : Singleton<GameManager>
         {
             foreach (string item in userEvent.getUserNames())
             {
-                FacebookFriend structure = GetFriendIfItIS(item);
+                FacebookFriend friend = GetFriendIfItIS(item);
 
-                if (!structure.id.Equals(string.Empty))
+                if (!friend.id.Equals(string.Empty))
                 {
-                    CheckForOnline(structure);
+                    CheckForOnline(friend);
                 }
             }
             CheckForOffline(userEvent.getUserNames());
@@ -1343,9 +1341,9 @@ public class GameManager : Singleton<GameManager>
     {
         if (iam.id.Equals(userId))
         {
-            MoveData moveData2 = new MoveData(iam.id, GetPlayerIdBasedOnPosition(GetNextTurnUserPos(iam.playerPosition)),
+            MoveData moveData = new MoveData(iam.id, GetPlayerIdBasedOnPosition(GetNextTurnUserPos(iam.playerPosition)),
                     0, false, false, true, false, false, false);
-            NetworkMessageManager.Instance.SendGameMoveData(moveData2);
+            NetworkMessageManager.Instance.SendGameMoveData(moveData);
 
             UIManager1.Instance.controlView.HideView();
             UIManager1.Instance.controlView.HideAllButtons();
@@ -1458,13 +1456,13 @@ public class GameManager : Singleton<GameManager>
 
         if (gameResultData.winnerId.Equals(iam.id))
         {
-            long winnerProfits = Mathf.RoundToInt(TableInfo.Instance.GameAmount * thisTableDealerPercentege);
-            long cellPhoneCompanyProfit = (long)(TableInfo.Instance.GameAmount - winnerProfits);
-            Debug.Log(thisTableDealerPercentege + ":" + TableInfo.Instance.GameAmount + ":" + TableInfo.Instance.GameAmount * thisTableDealerPercentege + ":" + cellPhoneCompanyProfit);
-            CheckIsAmountSetToMe(gameResultData.winnerId, (float)-cellPhoneCompanyProfit);
+            long dealerShare = Mathf.RoundToInt(TableInfo.Instance.GameAmount * thisTableDealerPercentege);
+            long winnerShare = (long)(TableInfo.Instance.GameAmount - dealerShare);
+            Debug.Log(thisTableDealerPercentege + ":" + TableInfo.Instance.GameAmount + ":" + TableInfo.Instance.GameAmount * thisTableDealerPercentege + ":" + winnerShare);
+            CheckIsAmountSetToMe(gameResultData.winnerId, (float)-winnerShare);
             WebService.Instance.UpdateUserHandWon(thisUserDBID);
-            CardSuffler.Instance.SendDealerMoney(winnerProfits);
-            WebService.Instance.UpdateDealerAmount(thisTableDealerID, winnerProfits);
+            CardSuffler.Instance.SendDealerMoney(dealerShare);
+            WebService.Instance.UpdateDealerAmount(thisTableDealerID, dealerShare);
         }
 
         GameDelegate.RaiseOnUserWinGame(gameResultData.winnerId);
@@ -1479,20 +1477,20 @@ public class GameManager : Singleton<GameManager>
 
     void SetCrounWinner()
     {
-        string supUserId = string.Empty;
+        string crounUserId = string.Empty;
         foreach (var item in joinedPlayers)
         {
-            if (supUserId.Equals(string.Empty))
+            if (crounUserId.Equals(string.Empty))
             {
-                supUserId = item.Key;
+                crounUserId = item.Key;
             }
             else
             {
-                if (item.Value.tokenSpent < joinedPlayers[supUserId].tokenSpent)
-                    supUserId = item.Key;
+                if (item.Value.tokenSpent < joinedPlayers[crounUserId].tokenSpent)
+                    crounUserId = item.Key;
             }
         }
-        GameDelegate.RaiseOnCrounView(supUserId);
+        GameDelegate.RaiseOnCrounView(crounUserId);
         
     }
     void OnGameDabboData(GameDabboData gameDabboData)
@@ -1517,12 +1515,12 @@ public class GameManager : Singleton<GameManager>
         {
             if (joinedPlayers.ContainsKey(userID))
             {
-                PlayerStructure temp= joinedPlayers[userID];
-                temp.totalAmountHave = userStateData.tokenHave;
-                temp.tokenSpent = userStateData.tokenSpent;
-                temp.handsWon = userStateData.handsWon;
-                temp.handsPlayed = userStateData.handsPlayed;
-                joinedPlayers[userID] = temp;
+                PlayerStructure player = joinedPlayers[userID];
+                player.totalAmountHave = userStateData.tokenHave;
+                player.tokenSpent = userStateData.tokenSpent;
+                player.handsWon = userStateData.handsWon;
+                player.handsPlayed = userStateData.handsPlayed;
+                joinedPlayers[userID] = player;
             }
         }
     }
@@ -1576,7 +1574,7 @@ public class GameManager : Singleton<GameManager>
         }
     }
 
-    private IEnumerator GetObject()
+    private IEnumerator FindMasterPhotonView()
     {
         yield return new WaitForSeconds(2);
         if (!PhotonNetwork.isMasterClient)
@@ -1610,7 +1608,7 @@ public class GameManager : Singleton<GameManager>
                 Debug.Log("Ohhhhhh connetion Lost");
                 if (!UIManager1.Instance.initialView.gameObject.activeSelf)
                 {
-                    UIManager1.Instance.popupsView.ShowProgressPopup("Please wait", "Waiting for connection..");
+                    UIManager1.Instance.popupsView.ShowProgressPopup(Literals.PLEASE_WAIT, "Waiting for connection..");
                 }
                 isConnectionLost = true;
                 isConnectionRecovering = true;
