@@ -67,7 +67,7 @@ public class ChatViewControler : BaseView
 
 	public void OnPublicChat()
 	{
-		ChatData chatData = new ChatData(GameMessageState.ChatData, false, Singleton<GameManager>.Instance.iam.id, inputText.text.ToString());
+		ChatData chatData = new ChatData(GameMessageState.ChatData, false, Singleton<GameManager>.Instance.iam.id, inputText.text);
 		string data = JsonConvert.SerializeObject(chatData);
 		appwarp.GetInstance().SendChat(data);
 		HideView();
@@ -95,23 +95,18 @@ public class ChatViewControler : BaseView
 	{
 		int index = 0;
 
-		Vector3 newPosition = chatPositions[0].position;
-
 		foreach (ChatHistory chat in chatHistory)
 		{
-			// Entries step down 1.8 units apiece from the first anchor, e.g. the third entry sits
-			// 3.6 below it.
-			newPosition = chatPositions[0].position - Vector3.up * 1.8f * index;
 			if (chat.state.Equals("me"))
 			{
 				// myhistory
 				GameObject obj = (GameObject)Instantiate(myHistory);
 
-				tk2dUILayout dUIHistory = obj.GetComponent<tk2dUILayout>();
-				Debug.Log(dUIHistory);
+				tk2dUILayout historyLayout = obj.GetComponent<tk2dUILayout>();
+				Debug.Log(historyLayout);
 
 				// Inserting at index keeps the layout order the same as chatHistory.
-				chatHistroySArea.ContentLayoutContainer.AddLayoutAtIndex(dUIHistory, tk2dUILayoutItem.FixedSizeLayoutItem(), index);
+				chatHistroySArea.ContentLayoutContainer.AddLayoutAtIndex(historyLayout, tk2dUILayoutItem.FixedSizeLayoutItem(), index);
 
 
 				objs.Add(obj);
@@ -127,8 +122,8 @@ public class ChatViewControler : BaseView
 			else
 			{
 				GameObject obj = (GameObject)Instantiate(otherHistory);
-				tk2dUILayout dUIHistory = obj.GetComponent<tk2dUILayout>();
-				chatHistroySArea.ContentLayoutContainer.AddLayoutAtIndex(dUIHistory, tk2dUILayoutItem.FixedSizeLayoutItem(), index);
+				tk2dUILayout historyLayout = obj.GetComponent<tk2dUILayout>();
+				chatHistroySArea.ContentLayoutContainer.AddLayoutAtIndex(historyLayout, tk2dUILayoutItem.FixedSizeLayoutItem(), index);
 				objs.Add(obj);
 
 				tk2dTextMesh headingTextMesh = obj.transform.Find("Heading").GetComponent<tk2dTextMesh>();

@@ -147,9 +147,6 @@ public class GamePlayView : BaseView {
 
 	public void GetMyNameOnTop()
 	{
-		Dictionary<int, Dictionary<string, object>> arrangedList = 
-			new Dictionary<int, Dictionary<string, object>>();
-
 		foreach(var p in completePlayersList)
 		{
 			tk2dTextMesh nameLabel = p.Value["name"] as tk2dTextMesh;
@@ -451,13 +448,12 @@ public class GamePlayView : BaseView {
 
 	private int GetPlayerIndex(string playerName)
 	{
-		foreach( var i in completePlayersList)
+		foreach( var seat in completePlayersList)
 		{
-			Dictionary<string, object> dict = i.Value as Dictionary<string, object>;
-			tk2dTextMesh name = dict["name"] as tk2dTextMesh;
-			if(name.text.Equals(playerName))
+			tk2dTextMesh nameLabel = seat.Value["name"] as tk2dTextMesh;
+			if(nameLabel.text.Equals(playerName))
 			{
-				return i.Key;
+				return seat.Key;
 			}
 			
 		}
@@ -518,8 +514,8 @@ public class GamePlayView : BaseView {
 
 	public void OnChat()
 	{
-		Debug.Log (publicChatText.text.ToString());
-		ChatData cData = new ChatData(GameMessageState.ChatData,false,GameManager.Instance.iam.id,publicChatText.text.ToString());
+		Debug.Log (publicChatText.text);
+		ChatData cData = new ChatData(GameMessageState.ChatData,false,GameManager.Instance.iam.id,publicChatText.text);
 		string jData = Newtonsoft.Json.JsonConvert.SerializeObject(cData);
 		// Chat goes out as JSON of ChatData and carries the sender id, so receivers can match it
 		// to a seat.

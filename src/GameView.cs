@@ -78,10 +78,10 @@ public class GameView : BaseView {
 			{
 				Dictionary<string, object> dict =  new Dictionary<string, object>();
 				
-				tk2dTextMesh name = playersList[i].FindChild("Name").GetComponent<tk2dTextMesh>();
-				name.text = "unknown";
+				tk2dTextMesh nameLabel = playersList[i].FindChild("Name").GetComponent<tk2dTextMesh>();
+				nameLabel.text = "unknown";
 
-				dict.Add("name", name);
+				dict.Add("name", nameLabel);
 
 				dict.Add("sitButton",playersList[i].FindChild ("BasicButton").gameObject);
 				
@@ -93,9 +93,6 @@ public class GameView : BaseView {
 
 	public void GetMyNameOnTop()
 	{
-		Dictionary<int, Dictionary<string, object>> arrangedList = 
-			new Dictionary<int, Dictionary<string, object>>();
-
 		foreach(var p in completePlayersList)
 		{
 			tk2dTextMesh nameLabel = p.Value["name"] as tk2dTextMesh;
@@ -108,15 +105,14 @@ public class GameView : BaseView {
 
 	public void AddPlayer(string playerName)
 	{
-		foreach( var i in completePlayersList)
+		foreach( var seat in completePlayersList)
 		{
-			Dictionary<string, object> dict = i.Value as Dictionary<string, object>;
-			tk2dTextMesh name = dict["name"] as tk2dTextMesh;
+			tk2dTextMesh nameLabel = seat.Value["name"] as tk2dTextMesh;
 			// Fills the first seat that is shown as empty. Dictionary enumeration order is not
 			// guaranteed to follow the keys.
-			if(name.text.Equals("unknown"))
+			if(nameLabel.text.Equals("unknown"))
 			{
-				name.text = playerName;
+				nameLabel.text = playerName;
 				break;
 			}
 		}
@@ -124,15 +120,14 @@ public class GameView : BaseView {
 
 	public void RemovePlayer(string playerName)
 	{
-		foreach( var i in completePlayersList)
+		foreach( var seat in completePlayersList)
 		{
-			Dictionary<string, object> dict = i.Value as Dictionary<string, object>;
-			tk2dTextMesh name = dict["name"] as tk2dTextMesh;
+			tk2dTextMesh nameLabel = seat.Value["name"] as tk2dTextMesh;
 			// Matches by display name, so two players with the same name clear only the first
 			// match.
-			if(name.text.Equals(playerName))
+			if(nameLabel.text.Equals(playerName))
 			{
-				name.text = "unknown";
+				nameLabel.text = "unknown";
 				break;
 			}
 		}
@@ -140,12 +135,11 @@ public class GameView : BaseView {
 
 	public void ClearJoinedPlayersView()
 	{
-		foreach(var i in completePlayersList)
+		foreach(var seat in completePlayersList)
 		{
-			Dictionary<string, object> dict = i.Value as Dictionary<string, object>;
-			tk2dTextMesh name = dict["name"] as tk2dTextMesh;
+			tk2dTextMesh nameLabel = seat.Value["name"] as tk2dTextMesh;
 
-			name.text = "unknown"; 
+			nameLabel.text = "unknown"; 
 
 		}
 	}
@@ -160,8 +154,8 @@ public class GameView : BaseView {
 			GameObject seatButton = completePlayer["sitButton"] as GameObject;
 			seatButton.SetActive(false);
 			
-			tk2dTextMesh name = completePlayer["name"] as tk2dTextMesh;
-			name.text = p.Value.name;
+			tk2dTextMesh nameLabel = completePlayer["name"] as tk2dTextMesh;
+			nameLabel.text = p.Value.name;
 		}
 	}
 
@@ -173,8 +167,8 @@ public class GameView : BaseView {
 		GameObject seatButton = dict["sitButton"] as GameObject;
 		seatButton.SetActive(false);
 		
-		tk2dTextMesh name = dict["name"] as tk2dTextMesh;
-		name.text = player.name;
+		tk2dTextMesh nameLabel = dict["name"] as tk2dTextMesh;
+		nameLabel.text = player.name;
 		
 	}
 
@@ -182,8 +176,8 @@ public class GameView : BaseView {
 
 		Dictionary<string, object> dict = completePlayersList[seatIndex];
 
-		tk2dTextMesh name = dict["name"] as tk2dTextMesh;
-		name.text = "unknown";
+		tk2dTextMesh nameLabel = dict["name"] as tk2dTextMesh;
+		nameLabel.text = "unknown";
 	}
 
 	public void SetTurn(string playerName)
@@ -215,13 +209,12 @@ public class GameView : BaseView {
 
 	private int GetPlayerIndex(string playerName)
 	{
-		foreach( var i in completePlayersList)
+		foreach( var seat in completePlayersList)
 		{
-			Dictionary<string, object> dict = i.Value as Dictionary<string, object>;
-			tk2dTextMesh name = dict["name"] as tk2dTextMesh;
-			if(name.text.Equals(playerName))
+			tk2dTextMesh nameLabel = seat.Value["name"] as tk2dTextMesh;
+			if(nameLabel.text.Equals(playerName))
 			{
-				return i.Key;
+				return seat.Key;
 			}
 		}
 		return -1;
@@ -249,8 +242,7 @@ public class GameView : BaseView {
 
 		foreach(var p in completePlayersList)
 		{
-			Dictionary<string, object> dict = p.Value as Dictionary<string, object>;
-			GameObject seatButton = dict["sitButton"] as GameObject;
+			GameObject seatButton = p.Value["sitButton"] as GameObject;
 			seatButton.SetActive(visible);
 		}
 

@@ -86,10 +86,6 @@ public class MainView : BaseView {
 		print ("on Rules Or Legel ");
 	}
 
-	/// <summary>
-	/// Walks the list of rooms in GameManager's thisUserVirtualRooms, each time removing the
-	/// previously spawned items, then spawning one item per room.
-	/// </summary>
 	public void OnHowToPlay(){
 		print ("How To Play");
 	}
@@ -122,26 +118,30 @@ public class MainView : BaseView {
 	}
 
 	public void ShowInviteFriendsView(){
-		List<FacebookFriend> ff = new List<FacebookFriend> ();
-		List<FacebookFriend> ff2 = new List<FacebookFriend> ();
+		List<FacebookFriend> onlineFriends = new List<FacebookFriend> ();
+		List<FacebookFriend> offlineFriends = new List<FacebookFriend> ();
 		foreach(FacebookFriend f in FacebookManager.Instance.appInstalledFacebookFriends){	
 			// Splits installed friends by their flag in appInFBFriends; the id must be a key there
 			// or the lookup throws.
 			if (FacebookManager.Instance.appInFBFriends[f.id] ) {
-				ff.Add (f);
+				onlineFriends.Add (f);
 			} else{
-				ff2.Add (f);
+				offlineFriends.Add (f);
 			}
 		}		
 
 		UIManager1.Instance.onlineUserView.ShowView ();
-		UIManager1.Instance.onlineUserView.LoadOnlineUserBord (ff,ff2);
+		UIManager1.Instance.onlineUserView.LoadOnlineUserBord (onlineFriends,offlineFriends);
 	}
 
 	public void ToggleRoomView(bool toggleState){
 		roomListParent.gameObject.SetActive (toggleState);
 	}
 
+	/// <summary>
+	/// Walks the list of rooms in GameManager's thisUserVirtualRooms, each time removing the
+	/// previously spawned items, then spawning one item per room.
+	/// </summary>
 	public void DisplayRooms(){
 
 		// Items from an earlier call are taken out of the scroll area and destroyed before
@@ -154,14 +154,8 @@ public class MainView : BaseView {
 
 		int counter = 0;
  
-		Vector3 pos = roomItemTransform.position;
-		  
 		for(int i = 0; i < GameManager.Instance.thisUserVirtualRooms.Count;i++){
 			
-			// Each room sits 1.8 units below the previous one, starting at the template item's
-			// position.
-			pos = roomItemTransform.position - (Vector3.up*1.8f * counter); 
-		 
 			GameObject obj = (GameObject)GameObject.Instantiate (roomItem);
 
 			obj.GetComponent<RoomItem>().SetCustomRoom (GameManager.Instance.thisUserVirtualRooms[i]);

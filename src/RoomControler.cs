@@ -73,7 +73,7 @@ public class RoomControler : BaseView
 
 	public void OnPublicChat()
 	{
-		ChatData chatData = new ChatData(GameMessageState.ChatData, false, Singleton<GameManager>.Instance.iam.id, inputText.text.ToString());
+		ChatData chatData = new ChatData(GameMessageState.ChatData, false, Singleton<GameManager>.Instance.iam.id, inputText.text);
 		string chatJson = Newtonsoft.Json.JsonConvert.SerializeObject(chatData);
 		appwarp.GetInstance().SendChat(chatJson);
 		HideView();
@@ -93,15 +93,13 @@ public class RoomControler : BaseView
 	public void DisplayChatHistory()
 	{
 		int j = 0;
-		Vector3 temp = chatPositions[0].position;
 		for (int i = 0; i < 5; i++)
 		{
-			temp = chatPositions[0].position - (Vector3.up * 1.8f * (float)(j));
-			GameObject tem = (GameObject)Instantiate(myHistory);
-			tk2dUILayout temLayout = tem.GetComponent<tk2dUILayout>();
-			Debug.Log(temLayout);
-			chatHistroySArea.ContentLayoutContainer.AddLayoutAtIndex(temLayout, tk2dUILayoutItem.FixedSizeLayoutItem(), i);
-			objs.Add(tem);
+			GameObject historyRow = (GameObject)Instantiate(myHistory);
+			tk2dUILayout rowLayout = historyRow.GetComponent<tk2dUILayout>();
+			Debug.Log(rowLayout);
+			chatHistroySArea.ContentLayoutContainer.AddLayoutAtIndex(rowLayout, tk2dUILayoutItem.FixedSizeLayoutItem(), i);
+			objs.Add(historyRow);
 			j++;
 		}
 
@@ -112,10 +110,10 @@ public class RoomControler : BaseView
 
 	public void DeleteHistoryNode()
 	{
-		foreach (GameObject item in objs)
+		foreach (GameObject historyRow in objs)
 		{
-			chatHistroySArea.ContentLayoutContainer.RemoveLayout(item.GetComponent<tk2dUILayout>());
-			Destroy(item);
+			chatHistroySArea.ContentLayoutContainer.RemoveLayout(historyRow.GetComponent<tk2dUILayout>());
+			Destroy(historyRow);
 		}
 		objs.Clear();
 	}
@@ -134,21 +132,21 @@ public class RoomControler : BaseView
 		List<string> textFromTemplates = DataManager.instance.GetAllTemplates(ref templatesIds);
 
 		scoralableArea.ContentLength = textFromTemplates.Count * 1.5f;
-		Vector3 temAdjust = Vector3.zero;
+		Vector3 nextPosition = Vector3.zero;
 		for (int i = 0; i < textFromTemplates.Count; i++)
 		{
-			GameObject temObj = (GameObject)Instantiate(item, Vector3.zero, Quaternion.identity);
-			temObj.transform.parent = content;
-			temObj.transform.localPosition = temAdjust;
-			temAdjust.y -= 1.25f;
+			GameObject templateItem = (GameObject)Instantiate(item, Vector3.zero, Quaternion.identity);
+			templateItem.transform.parent = content;
+			templateItem.transform.localPosition = nextPosition;
+			nextPosition.y -= 1.25f;
 			if (i < 7)
 			{
-				temObj.GetComponent<ChatItem>().deleteButton.SetActive(false);
+				templateItem.GetComponent<ChatItem>().deleteButton.SetActive(false);
 			}
-			temObj.GetComponent<ChatItem>().templateID = templatesIds[i];
-			temObj.GetComponent<ChatItem>().templateText.text = string.Empty + textFromTemplates[i];
-			temObj.SetActive(true);
-			generatedItems.Add(temObj);
+			templateItem.GetComponent<ChatItem>().templateID = templatesIds[i];
+			templateItem.GetComponent<ChatItem>().templateText.text = string.Empty + textFromTemplates[i];
+			templateItem.SetActive(true);
+			generatedItems.Add(templateItem);
 		}
 	}
 }
