@@ -24,8 +24,8 @@ public class AddNewTemplateView : BaseView {
 	public void OnAddTemplate ()
 	{
 		// Empty text is ignored and the view stays open.
-		if (!inputText.text.ToString ().Equals (string.Empty)) {
-			DataManager.instance.AddNewTemplate(inputText.text.ToString());
+		if (!inputText.text.Equals (string.Empty)) {
+			DataManager.instance.AddNewTemplate(inputText.text);
 			controler.SetTemplates();
 			HideView ();
 		}

@@ -18,26 +18,26 @@ public class BiteValue : MonoBehaviour
 	/// </summary>
 	public void SetCards(List<int> cards)
 	{
-		List<int> r = cards.ConvertAll(c => c % 13);
-		r.Sort();
-		r.Reverse();
+		List<int> ranks = cards.ConvertAll(c => c % 13);
+		ranks.Sort();
+		ranks.Reverse();
 		bool colour = cards[0] / 13 == cards[1] / 13 && cards[1] / 13 == cards[2] / 13;
-		int highCards = r[0] * 169 + r[1] * 13 + r[2];
+		int highCards = ranks[0] * 169 + ranks[1] * 13 + ranks[2];
 		int sequence = -1;
-		if (r[0] == 12 && r[1] == 1 && r[2] == 0)
+		if (ranks[0] == 12 && ranks[1] == 1 && ranks[2] == 0)
 		{
 			sequence = 12;
 		}
-		else if (r[0] - 1 == r[1] && r[1] - 1 == r[2])
+		else if (ranks[0] - 1 == ranks[1] && ranks[1] - 1 == ranks[2])
 		{
-			sequence = r[0] == 12 ? 13 : r[0];
+			sequence = ranks[0] == 12 ? 13 : ranks[0];
 		}
 
 		int kind, key;
-		if (r[0] == r[2]) { kind = 5; key = r[0]; }
+		if (ranks[0] == ranks[2]) { kind = 5; key = ranks[0]; }
 		else if (sequence >= 0) { kind = colour ? 4 : 3; key = sequence; }
 		else if (colour) { kind = 2; key = highCards; }
-		else if (r[0] == r[1] || r[1] == r[2]) { kind = 1; key = r[1] * 13 + (r[0] == r[1] ? r[2] : r[0]); }
+		else if (ranks[0] == ranks[1] || ranks[1] == ranks[2]) { kind = 1; key = ranks[1] * 13 + (ranks[0] == ranks[1] ? ranks[2] : ranks[0]); }
 		else { kind = 0; key = highCards; }
 
 		biteValue = kind * 2197 + key;

@@ -291,8 +291,8 @@ public class DataManager : Core.Base {
             _templates.Add("Please Play Fast");
             _templates.Add("The Fun Is Here");
             PlayerPrefs.SetInt(_prefTemplateLength, _templates.Count);
-            for (int _temp = 1; _temp <= _templates.Count; _temp++)
-                PlayerPrefs.SetString("_prefTemplate" + _temp, _templates[_temp - 1]);
+            for (int _templateID = 1; _templateID <= _templates.Count; _templateID++)
+                PlayerPrefs.SetString("_prefTemplate" + _templateID, _templates[_templateID - 1]);
             Debug.Log(PlayerPrefs.GetInt(_prefTemplateLength));
         }
         
@@ -301,12 +301,12 @@ public class DataManager : Core.Base {
     public List<string> GetAllTemplates(ref List<int> templatesIDs)
     {
         List<string> _templates = new List<string>();
-        for (int _temp = 1; _temp <= PlayerPrefs.GetInt(_prefTemplateLength); _temp++)
+        for (int _templateID = 1; _templateID <= PlayerPrefs.GetInt(_prefTemplateLength); _templateID++)
         {
-            if (PlayerPrefs.HasKey("_prefTemplate" + _temp))
+            if (PlayerPrefs.HasKey("_prefTemplate" + _templateID))
             {
-                _templates.Add(PlayerPrefs.GetString("_prefTemplate" + _temp));
-                templatesIDs.Add( _temp);
+                _templates.Add(PlayerPrefs.GetString("_prefTemplate" + _templateID));
+                templatesIDs.Add( _templateID);
             }
         }
 
@@ -315,9 +315,9 @@ public class DataManager : Core.Base {
 
     public void AddNewTemplate(string templateText)
     {
-        int _textLength = PlayerPrefs.GetInt(_prefTemplateLength);
-        PlayerPrefs.SetInt(_prefTemplateLength, _textLength + 1);
-        PlayerPrefs.SetString("_prefTemplate" + (_textLength + 1), templateText);
+        int _templateCount = PlayerPrefs.GetInt(_prefTemplateLength);
+        PlayerPrefs.SetInt(_prefTemplateLength, _templateCount + 1);
+        PlayerPrefs.SetString("_prefTemplate" + (_templateCount + 1), templateText);
     }
 
     public void DeleteTemplate(int index)
@@ -328,8 +328,8 @@ public class DataManager : Core.Base {
 
     public void UpdateAmount(float amount)
     {
-        float _curr = Singleton<GameManager>.Instance.iam.totalAmountHave + amount;
-        Singleton<WebService>.Instance.UpdateUserAmount(Singleton<GameManager>.Instance.thisUserDBID, (long)_curr, null);
+        float _newAmount = Singleton<GameManager>.Instance.iam.totalAmountHave + amount;
+        Singleton<WebService>.Instance.UpdateUserAmount(Singleton<GameManager>.Instance.thisUserDBID, (long)_newAmount, null);
     }
 
 }

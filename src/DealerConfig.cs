@@ -33,6 +33,6 @@ public class DealerConfig : BaseView
 	public void OnDealer()
 	{
 		Debug.Log(textName.text);
-		Singleton<UIManager1>.Instance.dealerView.dealerPurchaseView.ShowView(girlId,price,textName.text.ToString());
+		Singleton<UIManager1>.Instance.dealerView.dealerPurchaseView.ShowView(girlId,price,textName.text);
 	}
 }

@@ -14,7 +14,7 @@ public class DealerPurchaseView : BaseView
 	/// </summary>
 	public void OnPurchase()
 	{
-		Singleton<GameManager>.Instance.CheckIsAmountSetToMe(Singleton<GameManager>.Instance.iam.id, float.Parse(priceText.text.ToString()), true);
+		Singleton<GameManager>.Instance.CheckIsAmountSetToMe(Singleton<GameManager>.Instance.iam.id, float.Parse(priceText.text), true);
 		// The dealer change is sent to the room as a chat message carrying serialized JSON.
 		DealerData dealer = new DealerData(girlID, Singleton<GameManager>.Instance.iam.name);
 		string data = JsonConvert.SerializeObject(dealer);

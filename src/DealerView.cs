@@ -157,10 +157,10 @@ public class DealerView : BaseView
 	/// The argument is in seconds, from Time.time; for example 4000 gives "1 Hours Ago", and 90
 	/// gives "1 Minutes Ago".
 	/// </summary>
-	private string GetDealerTimeText(float miliseconds)
+	private string GetDealerTimeText(float seconds)
 	{
-		if ((long)(miliseconds / 60 / 60) > 0) return "Dealing Since " + (long)(miliseconds / 60 / 60) + " Hours Ago";
-		if ((long)(miliseconds / 60) > 0) return "Dealing Since " + (long)(miliseconds / 60) + " Minutes Ago";
-		return "Dealing Since " + (Mathf.Round(miliseconds)) + " Seconds Ago";
+		if ((long)(seconds / 60 / 60) > 0) return "Dealing Since " + (long)(seconds / 60 / 60) + " Hours Ago";
+		if ((long)(seconds / 60) > 0) return "Dealing Since " + (long)(seconds / 60) + " Minutes Ago";
+		return "Dealing Since " + (Mathf.Round(seconds)) + " Seconds Ago";
 	}
 }

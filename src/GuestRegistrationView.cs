@@ -141,10 +141,10 @@ public class GuestRegistrationView : BaseView {
 			if(data["result"].ToString() == "true")
 			{
 				// On success, msg is expected to be an object holding a "Name" key.
-				Dictionary<string, object> data1 = data["msg"] as Dictionary<string, object> ;
+				Dictionary<string, object> msg = data["msg"] as Dictionary<string, object> ;
 				
 				GameManager.Instance.isLoginWithFB = false;
-				DataManager.instance.ProfileName = data1["Name"].ToString();
+				DataManager.instance.ProfileName = msg["Name"].ToString();
 				DataManager.instance.ProfilePictureID =pictureID;
 		
 				GameManager.Instance.SetIdAndUserName(DataManager.instance.ProfileName, DataManager.instance.ProfileName, DataManager.instance.UserTokens, true, pictureID.ToString());

@@ -26,7 +26,7 @@ public class InviteUser : BaseView {
 		{
 			if(item.toggleButton.IsOn)
 			{
-				NetworkMessageManager.Instance.SendFriendRequest(new FriendRequestData(item.id, item.userNameText.text.ToString(), userName, GameManager.Instance.iam.roomId, (int)TableInfo.Instance.BootAmount, GameManager.Instance.iam.profilePictureID));		
+				NetworkMessageManager.Instance.SendFriendRequest(new FriendRequestData(item.id, item.userNameText.text, userName, GameManager.Instance.iam.roomId, (int)TableInfo.Instance.BootAmount, GameManager.Instance.iam.profilePictureID));		
 			}
 		}
 		HideView();

@@ -35,9 +35,9 @@ public static class NetworkDataSerializer
 			for (int i = 0; i < count; i++)
 			{
 				string key = reader.ReadString();
-				int cards = reader.ReadInt32();
+				int cardCount = reader.ReadInt32();
 				List<int> hand = new List<int>();
-				for (int j = 0; j < cards; j++)
+				for (int j = 0; j < cardCount; j++)
 				{
 					hand.Add(reader.ReadInt32());
 				}

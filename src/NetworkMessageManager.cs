@@ -171,20 +171,20 @@ public class NetworkMessageManager : Singleton<NetworkMessageManager>
                
         case "13":
                 UserDabboData userDabboData = JsonConvert.DeserializeObject<UserDabboData>(chatEvent.getMessage());
-                GameDabboData gds = new GameDabboData(userDabboData.userId,true);
-                GameNetworkMessageDelegate.RaiseOnGameDabboData(gds);
+                GameDabboData dabboData = new GameDabboData(userDabboData.userId,true);
+                GameNetworkMessageDelegate.RaiseOnGameDabboData(dabboData);
                 Debug.Log(userDabboData.userId+" has dabbo yah : "+userDabboData.dabboState);
                 break;
 
                 
         case "14":
-                UserPlayingStateData upsd = JsonConvert.DeserializeObject<UserPlayingStateData>(chatEvent.getMessage());
-                GameNetworkMessageDelegate.RaiseOnUserPlayingStateDataReceived(upsd);
+                UserPlayingStateData userPlayingStateData = JsonConvert.DeserializeObject<UserPlayingStateData>(chatEvent.getMessage());
+                GameNetworkMessageDelegate.RaiseOnUserPlayingStateDataReceived(userPlayingStateData);
                 break;
 
         case "15":
-                GameRunningStateData grsd = JsonConvert.DeserializeObject<GameRunningStateData>(chatEvent.getMessage());
-                GameManager.Instance.currentTurnUserId = grsd.turnUserId;
+                GameRunningStateData gameRunningStateData = JsonConvert.DeserializeObject<GameRunningStateData>(chatEvent.getMessage());
+                GameManager.Instance.currentTurnUserId = gameRunningStateData.turnUserId;
                 if(GameManager.Instance.currentTurnUserId != string.Empty)
                 {
                     UIManager1.Instance.gameview.DisplayTurnAnimation(GameManager.Instance.currentTurnUserId);
@@ -280,7 +280,7 @@ public class NetworkMessageManager : Singleton<NetworkMessageManager>
                 break;
 		default:
 			break;
-		};
+		}
         
 	}
 

@@ -204,16 +204,16 @@ public class SignInRegistrationView : BaseView
 
 				foreach (object room in rooms)
 				{
-					Dictionary<string, object> temp = room as Dictionary<string, object>;
-					CustomRoom temCustomRoom = new CustomRoom();
-					temCustomRoom.dealerId = temp["dealer_id"].ToString();
-					temCustomRoom.dealerName = temp["dealer_name"].ToString();
-					temCustomRoom.dealerPercentage = temp["DealerPercentage"].ToString();
-					temCustomRoom.dealerMoney = temp["DealerMoney"].ToString();
-					temCustomRoom.roomName = temp["room_name"].ToString();
-					temCustomRoom.roomId = temp["room_id"].ToString();
-					temCustomRoom.bootAmount = temp["boot_amount"].ToString();
-					Singleton<GameManager>.Instance.thisUserVirtualRooms.Add(temCustomRoom);
+					Dictionary<string, object> roomData = room as Dictionary<string, object>;
+					CustomRoom customRoom = new CustomRoom();
+					customRoom.dealerId = roomData["dealer_id"].ToString();
+					customRoom.dealerName = roomData["dealer_name"].ToString();
+					customRoom.dealerPercentage = roomData["DealerPercentage"].ToString();
+					customRoom.dealerMoney = roomData["DealerMoney"].ToString();
+					customRoom.roomName = roomData["room_name"].ToString();
+					customRoom.roomId = roomData["room_id"].ToString();
+					customRoom.bootAmount = roomData["boot_amount"].ToString();
+					Singleton<GameManager>.Instance.thisUserVirtualRooms.Add(customRoom);
 				}
 				Singleton<GameManager>.Instance.isLoginWithFB = false;
 				DataManager.instance.ProfileName = dataDict["Name"].ToString();

@@ -34,18 +34,18 @@ public class Table : PhotonCore
     void StartGame()
     {
         //This method will be called when there are sufficiet players joined to start the game.
-        List<string> l = new List<string>();
-        l.Add("M");
-        l.Add("D");
-        playersHand = CardGenerator.instance.GetHands(l);
-        byte[] b = NetworkDataSerializer.DictSerializer(playersHand);
-        GameManager.Instance.CallHandsGenerated(b);
+        List<string> ids = new List<string>();
+        ids.Add("M");
+        ids.Add("D");
+        playersHand = CardGenerator.instance.GetHands(ids);
+        byte[] handsData = NetworkDataSerializer.DictSerializer(playersHand);
+        GameManager.Instance.CallHandsGenerated(handsData);
     }
 
     [RPC]
-    void HandsGenerated(byte[] playersHand)
+    void HandsGenerated(byte[] handsData)
     {
-        this.playersHand = NetworkDataSerializer.DictDeserializer(playersHand);
+        this.playersHand = NetworkDataSerializer.DictDeserializer(handsData);
         Utility.DebugPlayersHand(this.playersHand);
     }
 

@@ -80,22 +80,22 @@ public class UserInfoView : BaseView
 	public void ShowView(string userID)
 	{
 		chatView.HideView();
-		PlayerStructure temPlayerStructure = Singleton<GameManager>.Instance.joinedPlayers[userID];
+		PlayerStructure player = Singleton<GameManager>.Instance.joinedPlayers[userID];
 		viewUserID = userID;
-		userName.text = temPlayerStructure.name;
-		levelText.text = string.Empty + temPlayerStructure.level;
-		chipsUserHaveText.text = string.Empty + temPlayerStructure.totalAmountHave;
-		if (temPlayerStructure.tokenSpent > 0f)
+		userName.text = player.name;
+		levelText.text = string.Empty + player.level;
+		chipsUserHaveText.text = string.Empty + player.totalAmountHave;
+		if (player.tokenSpent > 0f)
 		{
-			chipsWonText.text = string.Empty + (long)(Mathf.Abs(temPlayerStructure.tokenSpent));
+			chipsWonText.text = string.Empty + (long)(Mathf.Abs(player.tokenSpent));
 			chipsText.text = "Chips Loss :";
 		}
 		else
 		{
-			chipsWonText.text = string.Empty + (long)(Mathf.Abs(temPlayerStructure.tokenSpent));
+			chipsWonText.text = string.Empty + (long)(Mathf.Abs(player.tokenSpent));
 			chipsText.text = "Chips Won :";
 		}
-		handsWonText.text = string.Empty+ temPlayerStructure.handsWon + "/" + temPlayerStructure.handsPlayed;
+		handsWonText.text = string.Empty+ player.handsWon + "/" + player.handsPlayed;
 
 		if (userID.Equals(Singleton<GameManager>.Instance.iam.id))
 		{
@@ -135,9 +135,9 @@ public class UserInfoView : BaseView
 
 	public void OnSendChips()
 	{
-		Singleton<GameManager>.Instance.CheckIsAmountSetToMe(Singleton<GameManager>.Instance.iam.id, float.Parse(chipsAmount.text.ToString()), false);
-		Singleton<StorageApi>.Instance.UpdateAmount(viewUserID, long.Parse(chipsAmount.text.ToString()));
-		ChipsSendData chipsInfo = new ChipsSendData(Singleton<GameManager>.Instance.iam.name, viewUserID, float.Parse(chipsAmount.text.ToString()));
+		Singleton<GameManager>.Instance.CheckIsAmountSetToMe(Singleton<GameManager>.Instance.iam.id, float.Parse(chipsAmount.text), false);
+		Singleton<StorageApi>.Instance.UpdateAmount(viewUserID, long.Parse(chipsAmount.text));
+		ChipsSendData chipsInfo = new ChipsSendData(Singleton<GameManager>.Instance.iam.name, viewUserID, float.Parse(chipsAmount.text));
 		string jsonStr = Newtonsoft.Json.JsonConvert.SerializeObject(chipsInfo);
 		appwarp.GetInstance().SendChat(jsonStr);
 		HideView();
@@ -145,7 +145,7 @@ public class UserInfoView : BaseView
 
 	public void OnSendChat()
 	{
-		ChatData chatData = new ChatData(GameMessageState.ChatData, true, viewUserID, chatText.Text.ToString().Trim());
+		ChatData chatData = new ChatData(GameMessageState.ChatData, true, viewUserID, chatText.Text.Trim());
 		string chatJson = Newtonsoft.Json.JsonConvert.SerializeObject(chatData);
 		appwarp.GetInstance().SendChat(chatJson);
 		HideView();

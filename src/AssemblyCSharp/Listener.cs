@@ -151,7 +151,7 @@ namespace AssemblyCSharp
 
         public void onCreateRoomDone(RoomEvent eventObj)
         {
-            GameNetworkConnectionState state = (GameNetworkConnectionState)eventObj.getResult(); ;
+            GameNetworkConnectionState state = (GameNetworkConnectionState)eventObj.getResult();
             Log("onCreateRoomDone : " + eventObj.getResult());
             if (state == GameNetworkConnectionState.SUCCESS)
             {
@@ -167,7 +167,6 @@ namespace AssemblyCSharp
 
         public void onGetOnlineUsersDone(AllUsersEvent eventObj)
         {
-            GameNetworkConnectionState state = (GameNetworkConnectionState)eventObj.getResult();
             Log("onGetOnlineUsersDone : " + eventObj.getResult());
             ZoneRequestDelegate.RaiseOnGetAllUserDone(eventObj);
         }
@@ -189,7 +188,7 @@ namespace AssemblyCSharp
 
         public void onSetCustomUserDataDone(LiveUserInfoEvent eventObj)
         {
-            GameNetworkConnectionState state = (GameNetworkConnectionState)eventObj.getResult(); ;
+            GameNetworkConnectionState state = (GameNetworkConnectionState)eventObj.getResult();
             if (state == GameNetworkConnectionState.SUCCESS)
             {
                 ZoneRequestDelegate.RaiseOnSetCustomUserDataSuccess(eventObj);
