@@ -12,8 +12,8 @@ public static class GameScene
 		Sizes["timerSprites"] = 20;
 		Sizes["otherUserCards"] = 3;
 		Sizes["registerUserCards"] = 3;
-		foreach (string gifts in new[] { "flagSprites", "drinkSprites", "flowerSprites", "foodSprites", "clothSprites", "smileySprites" })
-			Sizes[gifts] = 5;
+		foreach (string field in new[] { "flagSprites", "drinkSprites", "flowerSprites", "foodSprites", "clothSprites", "smileySprites" })
+			Sizes[field] = 5;
 		Sizes["girls"] = 4;
 		Sizes["cardSprites"] = 52;
 	}

@@ -38,7 +38,7 @@ public class Host
 		for (int i = 0; i < words.Length; i++) words[i] = tokens[i].Value.Trim('"');
 		Func<int, string> Rest = from => from < tokens.Count ? line.Substring(tokens[from].Index).Trim('"') : string.Empty;
 		if (words.Length == 0 || words[0].StartsWith("#")) return true;
-		Console.WriteLine("> " + line.Trim());
+		Console.WriteLine("> " + line);
 		try
 		{
 			switch (words[0])

@@ -167,3 +167,8 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
         }
     }
 }
+
+namespace com.shephertz.app42.paas.sdk.csharp.user
+{
+    public class User { }
+}

@@ -383,8 +383,3 @@ namespace com.shephertz.app42.gaming.multiplayer.client.transformer
         public static WarpMessage Decode(string line) { return JsonConvert.DeserializeObject<WarpMessage>(line); }
     }
 }
-
-namespace com.shephertz.app42.paas.sdk.csharp.user
-{
-    public class User { }
-}

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class Texture2D : Object
     {
-        public byte[] data;
     }
 
     public class Sprite : Object

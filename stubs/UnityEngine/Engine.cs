@@ -167,14 +167,14 @@ namespace UnityEngine
         public static void Quit()
         {
             if (HasQuit) return;
-            Broadcast("OnApplicationQuit", null, false);
+            Broadcast("OnApplicationQuit", null);
             HasQuit = true;
         }
 
         /// <summary>The player sent the game to the background (true) or back (false).</summary>
         public static void SendApplicationPause(bool paused)
         {
-            Broadcast("OnApplicationPause", paused, false);
+            Broadcast("OnApplicationPause", paused);
         }
 
         internal static void RequestQuit()
@@ -183,7 +183,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message by name to every script on the active objects, as Photon's callbacks are sent.</summary>
-        internal static void Broadcast(string method, object value, bool withValue = true)
+        internal static void Broadcast(string method, object value)
         {
             foreach (GameObject go in live.ToArray())
             {
@@ -391,12 +391,12 @@ namespace UnityEngine
                     if (c.stack.Count == 0) Finish(c);
                     continue;
                 }
-                object y = top.Current;
-                if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
+                object yielded = top.Current;
+                if (yielded is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.resumeFrame = FrameCount + 1;
                 c.resumeAt = 0;
-                if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-                else if (y is WWW || y is Coroutine) c.waitingFor = y;
+                if (yielded is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
+                else if (yielded is WWW || yielded is Coroutine) c.waitingFor = yielded;
                 return;
             }
         }

@@ -138,7 +138,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Unity's old name for activeSelf (read) and SetActive (write).</summary>
+        /// <summary>Unity's old name for activeInHierarchy (read) and SetActive (write).</summary>
         public bool active
         {
             get { return activeInHierarchy; }
@@ -413,15 +413,15 @@ namespace UnityEngine
         /// </summary>
         internal static void CopyFields(Component source, Component copy, Func<object, object> map)
         {
-            bool library = source.GetType().Assembly == typeof(Cloner).Assembly;
+            bool libraryType = source.GetType().Assembly == typeof(Cloner).Assembly;
             for (Type t = source.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    bool library2 = f.DeclaringType.Assembly == typeof(Cloner).Assembly;
-                    if (!(library || library2) && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsInitOnly && !library2) continue;
+                    bool libraryField = f.DeclaringType.Assembly == typeof(Cloner).Assembly;
+                    if (!(libraryType || libraryField) && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsInitOnly && !libraryField) continue;
                     f.SetValue(copy, CopyValue(f.GetValue(source), map));
                 }
             }

@@ -65,7 +65,6 @@ namespace UnityEngine
             {
                 Texture2D t = new Texture2D();
                 t.name = url;
-                t.data = body;
                 return t;
             }
         }
