@@ -31,7 +31,6 @@ public class SceneTests
 		chat.item = item.gameObject;
 		chat.myHistory = Add<tk2dUILayout>("myHistory").gameObject;
 		chat.otherHistory = Add<tk2dUILayout>("otherHistory").gameObject;
-		chat.chatPositions = new[] { chat.transform };
 		chat.chatHistroySArea = Add<tk2dUIScrollableArea>("history", chat.transform);
 		chat.chatHistroySArea.ContentLayoutContainer = Add<tk2dUILayoutContainer>("rows", chat.chatHistroySArea.transform);
 		return chat;
