@@ -745,6 +745,7 @@ public class GameManager : Singleton<GameManager>
         appwarp.GetInstance().SetCustomUserData(GameManager.Instance.iam.id, Utility.ParsePlayerStructureToJson(GameManager.Instance.iam));
         UIManager1.Instance.gameview.RemovePlayerFromSit(joinedPlayers[iam.id].playerLocalPosition);
         _joinedPlayers.Remove(iam.id);
+        foreach (string id in new List<string>(joinedPlayers.Keys)) UpdatePlayerCustomData(id, joinedPlayers[id]);
         TableInfo.Instance.RemoveHand(iam.id);
         UIManager1.Instance.gameview.ClearJoinedPlayersView();
         UIManager1.Instance.gameview.SetJoinedPlayersSit(joinedPlayers, false);
@@ -765,7 +766,7 @@ public class GameManager : Singleton<GameManager>
         }
 
         localPositions.Sort();
-        if (localPositions[1] == joinedPlayers[userName].playerLocalPosition)
+        if (localPositions.Count > 1 && localPositions[1] == joinedPlayers[userName].playerLocalPosition)
         {
             return true;
         }

@@ -197,6 +197,8 @@ public class AppWarpPlayTests : InProcess
 			asha.Do("key Escape", "waitfor 5 [inGamePauseView]", "click inGamePauseView OnBackToLobby", "waitfor 5 [mainView]");
 			Assert.True(asha.Prints("found: [mainView]"), asha.Output);
 			Assert.DoesNotContain("[gameview]", asha.Screen());
+			// vikram, who watches without a seat, no longer shows her at her seat.
+			Assert.DoesNotContain("Asha", Seat(vikram, 1, s => !s.Contains("Asha")));
 			asha.Do("click roomItem(Clone) OnRoomSelect");
 			Assert.Contains("playerName: Asha", Seat(asha, 1, s => s.Contains("[dabooView]")));
 		}
