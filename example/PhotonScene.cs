@@ -87,6 +87,7 @@ public static class PhotonScene
 		room.item.SetActive(false);
 		room.myHistory.transform.parent = null;
 		room.myHistory.AddComponent<tk2dUILayout>().bMax = new Vector3(1, 1.5f, 0);
+		room.templateView.controler = main[2].GetComponent<UIManager1>().chatView;
 
 		MultiBarSliders sliders = Add<MultiBarSliders>("multiBarSliders");
 		sliders.bars = new[] { new MultiBarSliders.Bar { bar = view.timerProgressBar, label = "timer" } };

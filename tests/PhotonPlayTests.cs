@@ -128,6 +128,9 @@ public class PhotonPlayTests : InProcess
 				Assert.Contains("templateText: The Fun Is Here", game.Screen);
 				Assert.Contains("inputText: Hi All", game.Screen);
 				Assert.Contains("[templateView]", game.Screen);
+				game.Do("type templateView/inputText Good luck all", "click templateView OnAddTemplate");
+				Assert.DoesNotContain("[templateView]", game.Screen);
+				Assert.Contains(UIManager1.Instance.chatView.generatedItems, item => item.GetComponent<ChatItem>().templateText.text == "Good luck all");
 				game.Do("click roomControler OnPublicChat");
 				Assert.True(game.Shows("chatMessage: Hi All"));
 				Assert.DoesNotContain("[roomControler]", game.Screen);
