@@ -321,6 +321,7 @@ public class UIManager1 : Singleton<UIManager1>
     {
         Log ("Room Join Failed");
         // Any join failure falls back to creating a new turn room, with no retry of the same room.
+        Singleton<GameManager>.Instance.ResetAllGameFixtures ();
         appwarp.GetInstance ().CreateNewTurnRoom ();
     }
     

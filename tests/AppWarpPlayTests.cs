@@ -233,10 +233,16 @@ public class AppWarpPlayTests : InProcess
 			vikram.Dispose();
 			Assert.Contains("[noUserView]", Seat(asha, 3, s => !s.Contains("Vikram")));
 			Assert.StartsWith("info Asha ", probe.Ask(c => c.GetLiveRoomInfo(room), "info"));
+			using Client arjun = Seated.SignIn("arjun", "arjun123").Do("click roomItem(Clone) OnRoomSelect", "waitfor 20 otherPlayerName: Asha");
+			Assert.True(arjun.Prints("found: otherPlayerName: Asha", 30), arjun.Output);
 			asha.Dispose();
 			Thread.Sleep(200);
 			Assert.Equal("info 2", probe.Ask(c => c.GetLiveRoomInfo(room), "info"));
 			Assert.DoesNotContain("Asha", probe.Ask(c => c.GetOnlineUsers(), "online"));
+			// arjun, who watched, sits: the deleted room's join fails, and he sits in the room he creates instead.
+			arjun.Do("click gameview OnTwo");
+			Assert.True(arjun.Prints("onUserJoinedRoom : Arjun"), arjun.Output);
+			Assert.Contains("playerName: Arjun", Seat(arjun, 1, s => s.Contains("playerName: Arjun")));
 		}
 	}
 
